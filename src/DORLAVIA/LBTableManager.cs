@@ -41,7 +41,7 @@ namespace DORLAVIA
         public void ChooseLB(LBType type, Mode mode)
         {
             // Choose type btn
-            if (type == LBType.WorldMode)
+            if (type == LBType.World)
             {
                 m_WorldMode.SetActive(true);
                 m_FriendMode.SetActive(false);

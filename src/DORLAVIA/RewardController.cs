@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 namespace DORLAVIA
 {
-	public class RewardController : MonoBehaviour, IEventBehaviour
+	public class RewardController : MonoBehaviour, IEventBehaviour, IEventListener
 	{
 		[System.Serializable]
 		public class RewardUI

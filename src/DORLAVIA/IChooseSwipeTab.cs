@@ -1,0 +1,7 @@
+namespace DORLAVIA
+{
+    public interface IChooseSwipeTab
+    {
+        void ChooseTabBySwipeIndex(int index);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Root
+{
+    public interface ILoadResourceService
+    {
+        Texture2D LoadTexture2D(string path);
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Root
+{
+    public interface ILocationService
+    {
+        void RequestInfo(Action<bool> callback);
+
+        string GetCountryCode();
+    }
+}
