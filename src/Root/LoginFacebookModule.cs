@@ -45,10 +45,6 @@ namespace Root
         {
             m_LoginUserFbId = string.Empty;
 
-            if (!FB.IsInitialized)
-            {
-                Invoke(callback, false);
-            }
             FB.Init();
             if (!FB.IsLoggedIn) {
                 FBLogin.PromptForLogin((isSuccess) =>

@@ -23,64 +23,43 @@ namespace UnityEngine
         public static readonly List<string> OpenedUrls = new List<string>();
         public static readonly List<int> LoadedScenes = new List<int>();
         public static readonly List<string> Errors = new List<string>();
-        public static event Action Resetting;
 
         internal static readonly List<Transform> s_Roots = new List<Transform>();
         internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         internal static readonly List<InvokeTimer> s_Invokes = new List<InvokeTimer>();
-        internal static double s_Time;
-        internal static double s_UnscaledTime;
-        internal static double s_Realtime;
-        internal static float s_DeltaTime;
-        internal static float s_UnscaledDeltaTime;
-        internal static float s_TimeScale = 1f;
-        internal static float s_FixedDeltaTime = 0.02f;
+        internal static double s_Time, s_UnscaledTime, s_Realtime;
+        internal static float s_DeltaTime, s_UnscaledDeltaTime, s_TimeScale = 1f, s_FixedDeltaTime = 0.02f;
         internal static int s_FrameCount;
         internal static bool s_InFixedStep;
         private static double s_FixedAccumulator;
         private static readonly Dictionary<(Type, string), MethodInfo> s_Messages = new Dictionary<(Type, string), MethodInfo>();
 
-        internal sealed class InvokeTimer
-        {
-            public MonoBehaviour Owner;
-            public string Method;
-            public double Due;
-        }
+        internal sealed record InvokeTimer(MonoBehaviour Owner, string Method, double Due);
 
-        static EngineHost()
-        {
-            ApplySettings();
-        }
+        static EngineHost() => ApplySettings();
 
         private static void ApplySettings()
         {
-            string platform = Environment.GetEnvironmentVariable("UNITY_PLATFORM");
-            Platform = Enum.TryParse(platform, true, out RuntimePlatform p) ? p : RuntimePlatform.LinuxPlayer;
+            Platform = Enum.TryParse(Environment.GetEnvironmentVariable("UNITY_PLATFORM"), true, out RuntimePlatform p) ? p : RuntimePlatform.LinuxPlayer;
             Reachability = string.Equals(Environment.GetEnvironmentVariable("UNITY_INTERNET"), "none", StringComparison.OrdinalIgnoreCase)
-                ? NetworkReachability.NotReachable
-                : NetworkReachability.ReachableViaLocalAreaNetwork;
-            ScreenWidth = 1080;
-            ScreenHeight = 1920;
+                ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
             string[] size = (Environment.GetEnvironmentVariable("UNITY_SCREEN") ?? string.Empty).Split('x');
-            if (size.Length == 2 && int.TryParse(size[0], out int w) && int.TryParse(size[1], out int h))
+            if (!(size.Length == 2 && int.TryParse(size[0], out ScreenWidth) && int.TryParse(size[1], out ScreenHeight)))
             {
-                ScreenWidth = w;
-                ScreenHeight = h;
+                (ScreenWidth, ScreenHeight) = (1080, 1920);
             }
             string resources = Environment.GetEnvironmentVariable("UNITY_RESOURCES");
             ResourcesFolder = string.IsNullOrEmpty(resources) ? "Resources" : resources;
         }
 
+        // Every live GameObject: each root in order, followed by its descendants depth-first.
         public static IEnumerable<GameObject> AllObjects
         {
             get
             {
                 var list = new List<GameObject>();
-                foreach (Transform root in s_Roots)
-                {
-                    AddTree(root, list);
-                }
+                s_Roots.ForEach(root => AddTree(root, list));
                 return list;
             }
         }
@@ -88,28 +67,18 @@ namespace UnityEngine
         private static void AddTree(Transform t, List<GameObject> list)
         {
             list.Add(t.m_GameObject);
-            foreach (Transform child in t.m_Children)
-            {
-                AddTree(child, list);
-            }
+            t.m_Children.ForEach(child => AddTree(child, list));
         }
 
         public static void Reset()
         {
             foreach (GameObject go in AllObjects)
             {
-                go.m_Destroyed = true;
-                foreach (Component c in go.m_Components)
-                {
-                    c.m_Destroyed = true;
-                }
+                MarkDestroyed(go);
             }
             s_Roots.Clear();
             s_Behaviours.Clear();
-            foreach (Coroutine co in s_Coroutines)
-            {
-                co.m_Done = true;
-            }
+            s_Coroutines.ForEach(co => co.m_Done = true);
             s_Coroutines.Clear();
             s_Invokes.Clear();
             PlayerPrefs.DeleteAll();
@@ -130,7 +99,6 @@ namespace UnityEngine
             Facebook.Unity.FB.ResetState();
             StoreServices.IapStore.ResetState();
             StoreServices.RemoteConfig.ResetState();
-            Resetting?.Invoke();
         }
 
         public static void Frames(int n)
@@ -144,25 +112,14 @@ namespace UnityEngine
         public static void Frame()
         {
             s_FrameCount++;
-            // (1) Awake then OnEnable for behaviours that are active and not yet awoken, in creation order.
+            // (1) Awake then OnEnable, in creation order, for behaviours in an active hierarchy (the list may grow meanwhile).
             for (int i = 0; i < s_Behaviours.Count; i++)
             {
                 MonoBehaviour mb = s_Behaviours[i];
-                if (mb.m_Destroyed)
-                {
-                    continue;
-                }
                 mb.m_Seen = true;
-                if (mb.m_GameObject.activeInHierarchy)
+                if (!mb.m_Destroyed && mb.m_GameObject.activeInHierarchy)
                 {
-                    if (!mb.m_Awoken)
-                    {
-                        Awaken(mb);
-                    }
-                    else
-                    {
-                        SendEnable(mb);
-                    }
+                    Awaken(mb);
                 }
             }
             // (2) Start.
@@ -175,7 +132,7 @@ namespace UnityEngine
                     Send(mb, "Start");
                 }
             }
-            // (3) Time, then fixed steps.
+            // (3) Time, then the fixed steps.
             s_UnscaledDeltaTime = FrameStep;
             s_DeltaTime = FrameStep * s_TimeScale;
             s_Time += s_DeltaTime;
@@ -186,66 +143,44 @@ namespace UnityEngine
             {
                 s_FixedAccumulator -= s_FixedDeltaTime;
                 s_InFixedStep = true;
-                try
-                {
-                    SendToRunning("FixedUpdate");
-                }
-                finally
-                {
-                    s_InFixedStep = false;
-                }
+                SendToRunning("FixedUpdate");
+                s_InFixedStep = false;
             }
             // (4) Update.
             SendToRunning("Update");
-            // (5) Coroutines.
+            // (5) Coroutines started before this frame's pass.
             int count = s_Coroutines.Count;
             for (int i = 0; i < count; i++)
             {
-                Coroutine co = s_Coroutines[i];
-                if (!co.m_Done && IsReady(co))
+                if (!s_Coroutines[i].m_Done && IsReady(s_Coroutines[i]))
                 {
-                    Step(co);
+                    Step(s_Coroutines[i]);
                 }
             }
             s_Coroutines.RemoveAll(c => c.m_Done);
             // (6) Invoke timers on scaled time.
             List<InvokeTimer> due = s_Invokes.FindAll(t => t.Due <= s_Time);
-            s_Invokes.RemoveAll(t => t.Due <= s_Time);
-            foreach (InvokeTimer timer in due)
+            s_Invokes.RemoveAll(due.Contains);
+            foreach (InvokeTimer t in due.FindAll(t => !t.Owner.m_Destroyed))
             {
-                if (!timer.Owner.m_Destroyed)
-                {
-                    MethodInfo m = FindMessage(timer.Owner.GetType(), timer.Method, Type.EmptyTypes);
-                    if (m is null)
-                    {
-                        Debug.LogError("Trying to Invoke method: " + timer.Owner.GetType().Name + "." + timer.Method + " couldn't be called.");
-                    }
-                    else
-                    {
-                        Call(timer.Owner, m, null);
-                    }
-                }
+                Guard(() => Call(t.Owner, FindMessage(t.Owner.GetType(), t.Method, Type.EmptyTypes) ?? throw new MissingMethodException(t.Owner.GetType().Name, t.Method), null));
             }
             // (7) Tweens.
-            try
-            {
-                DG.Tweening.DOTween.Update(s_DeltaTime, s_UnscaledDeltaTime);
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-            }
+            Guard(() => DG.Tweening.DOTween.Update(s_DeltaTime, s_UnscaledDeltaTime));
             // (8) LateUpdate.
             SendToRunning("LateUpdate");
             s_Behaviours.RemoveAll(mb => mb.m_Destroyed);
         }
 
+        // Runs frames while a coroutine waits on a CustomYieldInstruction (a WWW in flight), then 2 more,
+        // and again if those started new waits.
         public static bool Settle(int timeoutMs = 10000)
         {
             Stopwatch watch = Stopwatch.StartNew();
+            static bool Waiting() => s_Coroutines.Exists(co => !co.m_Done && co.m_Wait is CustomYieldInstruction c && c.keepWaiting);
             do
             {
-                while (AnyCustomWaitPending())
+                while (Waiting())
                 {
                     if (watch.ElapsedMilliseconds > timeoutMs)
                     {
@@ -256,20 +191,8 @@ namespace UnityEngine
                 }
                 Frames(2);
             }
-            while (AnyCustomWaitPending());
+            while (Waiting());
             return true;
-        }
-
-        private static bool AnyCustomWaitPending()
-        {
-            foreach (Coroutine co in s_Coroutines)
-            {
-                if (!co.m_Done && co.m_Wait is CustomYieldInstruction c && c.keepWaiting)
-                {
-                    return true;
-                }
-            }
-            return false;
         }
 
         public static void ApplicationPause(bool pause)
@@ -283,18 +206,12 @@ namespace UnityEngine
             }
         }
 
+        // Like a tap: only an interactable button on an active, enabled object reacts; listener exceptions are logged.
         public static void Click(Button button)
         {
             if (Object.IsAlive(button) && button.interactable && button.isActiveAndEnabled)
             {
-                try
-                {
-                    button.onClick.Invoke();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
+                Guard(button.onClick.Invoke);
             }
         }
 
@@ -302,9 +219,14 @@ namespace UnityEngine
         {
             field.text = text;
             field.m_Focused = false;
+            Guard(() => field.onEndEdit.Invoke(field.text));
+        }
+
+        internal static void Guard(Action action)
+        {
             try
             {
-                field.onEndEdit.Invoke(field.text);
+                action();
             }
             catch (Exception e)
             {
@@ -316,14 +238,12 @@ namespace UnityEngine
 
         private static void Awaken(MonoBehaviour mb)
         {
-            mb.m_Awoken = true;
-            Send(mb, "Awake");
-            SendEnable(mb);
-        }
-
-        private static void SendEnable(MonoBehaviour mb)
-        {
-            if (!mb.m_Destroyed && mb.m_Awoken && !mb.m_EnableSent && mb.enabled && mb.m_GameObject.activeInHierarchy)
+            if (!mb.m_Awoken)
+            {
+                mb.m_Awoken = true;
+                Send(mb, "Awake");
+            }
+            if (!mb.m_Destroyed && !mb.m_EnableSent && mb.enabled && mb.m_GameObject.activeInHierarchy)
             {
                 mb.m_EnableSent = true;
                 Send(mb, "OnEnable");
@@ -352,62 +272,52 @@ namespace UnityEngine
             }
         }
 
-        private static List<MonoBehaviour> BehavioursIn(GameObject root, bool onlyChanging)
+        private static List<MonoBehaviour> BehavioursIn(GameObject root, bool skipInactive, List<MonoBehaviour> list)
         {
-            var list = new List<MonoBehaviour>();
-            ComponentSearch.Collect(root, list);
+            GameObject.Collect(root, list);
             foreach (Transform child in root.m_Transform.m_Children)
             {
-                if (!onlyChanging || child.m_GameObject.m_ActiveSelf)
+                if (!skipInactive || child.m_GameObject.m_ActiveSelf)
                 {
-                    list.AddRange(BehavioursIn(child.m_GameObject, onlyChanging));
+                    BehavioursIn(child.m_GameObject, skipInactive, list);
                 }
             }
             return list;
         }
 
+        // Behaviours that a frame has already seen wake at once when their object becomes active; newer ones wait for step (1).
         internal static void ActivationChanged(GameObject root, bool nowActive)
         {
-            foreach (MonoBehaviour mb in BehavioursIn(root, true))
+            foreach (MonoBehaviour mb in BehavioursIn(root, true, new List<MonoBehaviour>()))
             {
-                if (nowActive && mb.m_Seen && !mb.m_Awoken && !mb.m_Destroyed && mb.m_GameObject.activeInHierarchy)
+                if (nowActive && mb.m_Seen && !mb.m_Destroyed && mb.m_GameObject.activeInHierarchy)
                 {
                     Awaken(mb);
                 }
-                else if (nowActive)
-                {
-                    SendEnable(mb);
-                }
-                else if (!mb.m_GameObject.activeInHierarchy)
+                else if (!nowActive && !mb.m_GameObject.activeInHierarchy)
                 {
                     SendDisable(mb);
                 }
             }
-            if (!nowActive)
-            {
-                StopDeadCoroutines();
-            }
+            StopDeadCoroutines();
         }
 
-        internal static void EnabledChanged(MonoBehaviour mb)
+        internal static void EnabledChanged(Behaviour b)
         {
-            if (mb.enabled)
-            {
-                SendEnable(mb);
-            }
-            else
+            if (b is MonoBehaviour mb && !b.enabled)
             {
                 SendDisable(mb);
+            }
+            else if (b is MonoBehaviour awake && awake.m_Awoken)
+            {
+                Awaken(awake);
             }
         }
 
         internal static void DestroyGameObject(GameObject go)
         {
-            List<MonoBehaviour> all = BehavioursIn(go, false);
-            foreach (MonoBehaviour mb in all)
-            {
-                SendDisable(mb);
-            }
+            List<MonoBehaviour> all = BehavioursIn(go, false, new List<MonoBehaviour>());
+            all.ForEach(SendDisable);
             foreach (MonoBehaviour mb in all)
             {
                 if (mb.m_Awoken && !mb.m_Destroyed)
@@ -415,27 +325,19 @@ namespace UnityEngine
                     Send(mb, "OnDestroy");
                 }
             }
-            if (go.m_Destroyed)
+            if (!go.m_Destroyed)
             {
-                return;
+                go.m_Transform.Siblings.Remove(go.m_Transform);
+                MarkDestroyed(go);
+                StopDeadCoroutines();
             }
-            Transform t = go.m_Transform;
-            (t.m_Parent is null ? s_Roots : t.m_Parent.m_Children).Remove(t);
-            MarkDestroyed(go);
-            StopDeadCoroutines();
         }
 
         private static void MarkDestroyed(GameObject go)
         {
             go.m_Destroyed = true;
-            foreach (Component c in go.m_Components)
-            {
-                c.m_Destroyed = true;
-            }
-            foreach (Transform child in go.m_Transform.m_Children)
-            {
-                MarkDestroyed(child.m_GameObject);
-            }
+            go.m_Components.ForEach(c => c.m_Destroyed = true);
+            go.m_Transform.m_Children.ForEach(child => MarkDestroyed(child.m_GameObject));
         }
 
         internal static void DestroyComponent(Component c)
@@ -453,48 +355,44 @@ namespace UnityEngine
             StopDeadCoroutines();
         }
 
-        // ---- messages ----
+        // ---- messages: found by name on the type or its bases, any visibility ----
 
         private static MethodInfo FindMessage(Type type, string name, Type[] parameters)
         {
-            if (s_Messages.TryGetValue((type, name), out MethodInfo cached))
+            if (!s_Messages.TryGetValue((type, name), out MethodInfo found))
             {
-                return cached;
+                for (Type t = type; t != null && found == null; t = t.BaseType)
+                {
+                    found = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly,
+                        null, parameters, null);
+                }
+                s_Messages[(type, name)] = found;
             }
-            MethodInfo found = null;
-            for (Type t = type; t != null && found == null; t = t.BaseType)
-            {
-                found = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly,
-                    null, parameters, null);
-            }
-            return s_Messages[(type, name)] = found;
+            return found;
         }
 
         internal static void Send(Object target, string message, params object[] args)
         {
-            Type[] types = args.Length == 0 ? Type.EmptyTypes : new[] { typeof(bool) };
-            MethodInfo m = FindMessage(target.GetType(), message, types);
+            MethodInfo m = FindMessage(target.GetType(), message, args.Length == 0 ? Type.EmptyTypes : new[] { typeof(bool) });
             if (m is not null)
             {
                 Call(target, m, args.Length == 0 ? null : args);
             }
         }
 
+        // An exception is logged and the frame goes on; a message returning IEnumerator (e.g. Start) runs as a coroutine.
         private static void Call(Object target, MethodInfo m, object[] args)
         {
-            object result;
             try
             {
-                result = m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
+                if (m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null) is IEnumerator routine && target is MonoBehaviour mb)
+                {
+                    StartCoroutine(mb, routine);
+                }
             }
             catch (Exception e)
             {
                 Debug.LogException(e);
-                return;
-            }
-            if (result is IEnumerator routine && target is MonoBehaviour mb)
-            {
-                StartCoroutine(mb, routine);
             }
         }
 
@@ -504,9 +402,9 @@ namespace UnityEngine
         {
             if (routine is null)
             {
-                throw new NullReferenceException("routine is null");
+                throw new ArgumentNullException(nameof(routine));
             }
-            if (!owner.m_GameObject.activeInHierarchy || owner.m_Destroyed)
+            if (owner.m_Destroyed || !owner.m_GameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
@@ -518,6 +416,7 @@ namespace UnityEngine
             return co;
         }
 
+        // Nothing resumes in the frame it yielded in.
         private static bool IsReady(Coroutine co)
         {
             if (co.m_WaitFrame >= s_FrameCount)
@@ -530,24 +429,16 @@ namespace UnityEngine
                     return s_Time >= co.m_WaitUntil;
                 case WaitForSecondsRealtime _:
                     return s_Realtime >= co.m_WaitUntil;
-                case CustomYieldInstruction custom:
-                    try
-                    {
-                        return !custom.keepWaiting;
-                    }
-                    catch (Exception e)
-                    {
-                        Debug.LogException(e);
-                        co.m_Done = true;
-                        return false;
-                    }
                 case Coroutine other:
                     return other.m_Done;
+                case CustomYieldInstruction custom:
+                    return !custom.keepWaiting;
                 default:
                     return true;
             }
         }
 
+        // Runs the coroutine to its next yield; a yielded IEnumerator runs inline.
         private static void Step(Coroutine co)
         {
             while (!co.m_Done)
@@ -564,17 +455,10 @@ namespace UnityEngine
                     co.m_Done = true;
                     return;
                 }
-                if (co.m_Done)
-                {
-                    return;
-                }
                 if (!more)
                 {
                     co.m_Stack.Pop();
-                    if (co.m_Stack.Count == 0)
-                    {
-                        co.m_Done = true;
-                    }
+                    co.m_Done |= co.m_Stack.Count == 0;
                     continue;
                 }
                 object current = top.Current;
@@ -585,26 +469,18 @@ namespace UnityEngine
                 }
                 co.m_Wait = current;
                 co.m_WaitFrame = s_FrameCount;
-                if (current is WaitForSeconds seconds)
-                {
-                    co.m_WaitUntil = s_Time + seconds.m_Seconds;
-                }
-                else if (current is WaitForSecondsRealtime realtime)
-                {
-                    co.m_WaitUntil = s_Realtime + realtime.waitTime;
-                }
+                co.m_WaitUntil = current is WaitForSeconds seconds ? s_Time + seconds.m_Seconds
+                    : current is WaitForSecondsRealtime realtime ? s_Realtime + realtime.waitTime : 0;
                 return;
             }
         }
 
+        // Coroutines stop when their object is deactivated or destroyed.
         private static void StopDeadCoroutines()
         {
             foreach (Coroutine co in s_Coroutines)
             {
-                if (co.m_Owner.m_Destroyed || !co.m_Owner.m_GameObject.activeInHierarchy)
-                {
-                    co.m_Done = true;
-                }
+                co.m_Done |= co.m_Owner.m_Destroyed || !co.m_Owner.m_GameObject.activeInHierarchy;
             }
         }
     }
@@ -617,26 +493,16 @@ namespace UnityEngine
         public static float unscaledTime => (float)EngineHost.s_UnscaledTime;
         public static float realtimeSinceStartup => (float)EngineHost.s_Realtime;
         public static int frameCount => EngineHost.s_FrameCount;
-
-        public static float fixedDeltaTime
-        {
-            get => EngineHost.s_FixedDeltaTime;
-            set => EngineHost.s_FixedDeltaTime = value;
-        }
-
-        public static float timeScale
-        {
-            get => EngineHost.s_TimeScale;
-            set => EngineHost.s_TimeScale = Math.Max(0f, value);
-        }
+        public static float fixedDeltaTime { get => EngineHost.s_FixedDeltaTime; set => EngineHost.s_FixedDeltaTime = value; }
+        public static float timeScale { get => EngineHost.s_TimeScale; set => EngineHost.s_TimeScale = Math.Max(0f, value); }
     }
 
+    // Writes "[Log] msg", "[Warning] msg" or "[Error] msg" to Console.Out when EngineHost.LogToConsole; errors also go to EngineHost.Errors.
     public static class Debug
     {
         public static void Log(object message) => Write("Log", message);
         public static void Log(object message, Object context) => Write("Log", message);
         public static void LogWarning(object message) => Write("Warning", message);
-        public static void LogWarning(object message, Object context) => Write("Warning", message);
         public static void LogError(object message) => Write("Error", message);
         public static void LogError(object message, Object context) => Write("Error", message);
         public static void LogException(Exception exception) => Write("Error", exception);
@@ -655,9 +521,7 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction
-    {
-    }
+    public class YieldInstruction { }
 
     public sealed class Coroutine : YieldInstruction
     {
@@ -669,27 +533,19 @@ namespace UnityEngine
         internal double m_WaitUntil;
         internal bool m_Done;
 
-        internal Coroutine()
-        {
-        }
+        internal Coroutine() { }
     }
 
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal readonly float m_Seconds;
 
-        public WaitForSeconds(float seconds)
-        {
-            m_Seconds = seconds;
-        }
+        public WaitForSeconds(float seconds) => m_Seconds = seconds;
     }
 
     public class WaitForSecondsRealtime : YieldInstruction
     {
-        public WaitForSecondsRealtime(float time)
-        {
-            waitTime = time;
-        }
+        public WaitForSecondsRealtime(float time) => waitTime = time;
 
         public float waitTime { get; set; }
     }
@@ -699,9 +555,6 @@ namespace UnityEngine
         public abstract bool keepWaiting { get; }
         public object Current => null;
         public bool MoveNext() => keepWaiting;
-
-        public virtual void Reset()
-        {
-        }
+        public virtual void Reset() { }
     }
 }

@@ -2,28 +2,13 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform
-    {
-        LinuxPlayer,
-        LinuxEditor,
-        WindowsPlayer,
-        WindowsEditor,
-        OSXPlayer,
-        OSXEditor,
-        Android,
-        IPhonePlayer,
-        WebGLPlayer,
-    }
+    public enum RuntimePlatform { LinuxPlayer, LinuxEditor, WindowsPlayer, WindowsEditor, OSXPlayer, OSXEditor, Android, IPhonePlayer, WebGLPlayer }
 
-    public enum NetworkReachability
-    {
-        NotReachable,
-        ReachableViaCarrierDataNetwork,
-        ReachableViaLocalAreaNetwork,
-    }
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -44,14 +29,14 @@ namespace UnityEngine
         }
     }
 
+    // In memory; EngineHost.Reset clears it.
     public static class PlayerPrefs
     {
         private static readonly Dictionary<string, object> s_Values = new Dictionary<string, object>();
 
         private static T Get<T>(string key, T defaultValue) => s_Values.TryGetValue(key, out object v) && v is T t ? t : defaultValue;
 
-        public static string GetString(string key) => Get(key, string.Empty);
-        public static string GetString(string key, string defaultValue) => Get(key, defaultValue);
+        public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
         public static void SetString(string key, string value) => s_Values[key] = value ?? string.Empty;
         public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
         public static void SetInt(string key, int value) => s_Values[key] = value;
@@ -60,46 +45,20 @@ namespace UnityEngine
         public static bool HasKey(string key) => s_Values.ContainsKey(key);
         public static void DeleteKey(string key) => s_Values.Remove(key);
         public static void DeleteAll() => s_Values.Clear();
-
-        public static void Save()
-        {
-        }
+        public static void Save() { }
     }
 
     public sealed class Camera : Behaviour
     {
-        [SerializeField] private float m_OrthographicSize = 5f;
         [SerializeField] private float m_Aspect = -1f;
 
-        public static Camera main
-        {
-            get
-            {
-                foreach (GameObject go in EngineHost.AllObjects)
-                {
-                    Camera cam = go.GetComponent<Camera>();
-                    if (cam is not null && cam.isActiveAndEnabled)
-                    {
-                        return cam;
-                    }
-                }
-                return null;
-            }
-        }
+        // The first active, enabled camera.
+        public static Camera main => EngineHost.AllObjects.Select(go => go.GetComponent<Camera>()).FirstOrDefault(c => c is not null && c.isActiveAndEnabled);
 
-        public float orthographicSize
-        {
-            get => m_OrthographicSize;
-            set => m_OrthographicSize = value;
-        }
+        [field: SerializeField] public float orthographicSize { get; set; } = 5f;
 
-        public float aspect
-        {
-            get => m_Aspect > 0f ? m_Aspect : (float)Screen.width / Screen.height;
-            set => m_Aspect = value;
-        }
-
-        public void ResetAspect() => m_Aspect = -1f;
+        // Screen.width / Screen.height until set.
+        public float aspect { get => m_Aspect > 0f ? m_Aspect : (float)Screen.width / Screen.height; set => m_Aspect = value; }
     }
 
     public class Texture2D : Object
@@ -116,27 +75,23 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        private Rect m_Rect;
         private Vector2 m_Pivot;
-        private float m_PixelsPerUnit;
-        private Texture2D m_Texture;
 
-        private Sprite()
-        {
-        }
+        private Sprite() { }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>
-            new Sprite { m_Texture = texture, m_Rect = rect, m_Pivot = pivot, m_PixelsPerUnit = pixelsPerUnit };
+            new Sprite { texture = texture, rect = rect, m_Pivot = pivot, pixelsPerUnit = pixelsPerUnit };
 
-        public Rect rect => m_Rect;
-        public float pixelsPerUnit => m_PixelsPerUnit;
-        public Texture2D texture => m_Texture;
+        public Rect rect { get; private set; }
+        public float pixelsPerUnit { get; private set; }
+        public Texture2D texture { get; private set; }
 
+        // Size = rect size / pixelsPerUnit, centred according to the (normalized) pivot.
         public Bounds bounds
         {
             get
             {
-                var size = new Vector3(m_Rect.width / m_PixelsPerUnit, m_Rect.height / m_PixelsPerUnit, 0f);
+                var size = new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f);
                 return new Bounds(new Vector3(size.x * (0.5f - m_Pivot.x), size.y * (0.5f - m_Pivot.y), 0f), size);
             }
         }
@@ -144,160 +99,75 @@ namespace UnityEngine
 
     public sealed class SpriteRenderer : Component
     {
-        [SerializeField] private Color m_Color = Color.white;
-        [SerializeField] private Sprite m_Sprite;
+        [field: SerializeField] public Color color { get; set; } = Color.white;
+        [field: SerializeField] public Sprite sprite { get; set; }
 
-        public Color color
-        {
-            get => m_Color;
-            set => m_Color = value;
-        }
-
-        public Sprite sprite
-        {
-            get => m_Sprite;
-            set => m_Sprite = value;
-        }
-
+        // The sprite's size scaled by lossyScale, centred on the position.
         public Bounds bounds
         {
             get
             {
-                if (m_Sprite is null)
-                {
-                    return new Bounds(transform.position, Vector3.zero);
-                }
-                Vector3 size = m_Sprite.bounds.size;
+                Vector3 size = sprite is null ? Vector3.zero : sprite.bounds.size;
                 Vector3 scale = transform.lossyScale;
-                return new Bounds(transform.position,
-                    new Vector3(Math.Abs(size.x * scale.x), Math.Abs(size.y * scale.y), Math.Abs(size.z * scale.z)));
+                return new Bounds(transform.position, new Vector3(Math.Abs(size.x * scale.x), Math.Abs(size.y * scale.y), 0f));
             }
         }
     }
 
+    // Play makes it alive and playing; Stop stops emitting; Clear after Stop leaves it not alive.
     public sealed class ParticleSystem : Component
     {
         private bool m_Alive;
-        private bool m_Playing;
 
-        public bool isPlaying => m_Playing;
+        public bool isPlaying { get; private set; }
 
         private ParticleSystem[] Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
-
-        public void Play(bool withChildren = true)
-        {
-            foreach (ParticleSystem ps in Systems(withChildren))
-            {
-                ps.m_Playing = true;
-                ps.m_Alive = true;
-            }
-        }
-
-        public void Stop(bool withChildren = true)
-        {
-            foreach (ParticleSystem ps in Systems(withChildren))
-            {
-                ps.m_Playing = false;
-            }
-        }
-
-        public void Clear(bool withChildren = true)
-        {
-            foreach (ParticleSystem ps in Systems(withChildren))
-            {
-                ps.m_Alive = ps.m_Playing;
-            }
-        }
-
+        public void Play(bool withChildren = true) => Array.ForEach(Systems(withChildren), ps => ps.isPlaying = ps.m_Alive = true);
+        public void Stop(bool withChildren = true) => Array.ForEach(Systems(withChildren), ps => ps.isPlaying = false);
+        public void Clear(bool withChildren = true) => Array.ForEach(Systems(withChildren), ps => ps.m_Alive = ps.isPlaying);
         public bool IsAlive(bool withChildren = true) => Array.Exists(Systems(withChildren), ps => ps.m_Alive);
     }
 
     public sealed class BoxCollider2D : Behaviour
     {
-        [SerializeField] private Vector2 m_Size = Vector2.one;
-        [SerializeField] private Vector2 m_Offset;
-
-        public Vector2 size
-        {
-            get => m_Size;
-            set => m_Size = value;
-        }
-
-        public Vector2 offset
-        {
-            get => m_Offset;
-            set => m_Offset = value;
-        }
+        [field: SerializeField] public Vector2 size { get; set; } = Vector2.one;
+        [field: SerializeField] public Vector2 offset { get; set; }
     }
 
-    public sealed class AudioClip : Object
-    {
-        public AudioClip()
-        {
-        }
-
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name };
-    }
+    public sealed class AudioClip : Object { }
 
     public sealed class AudioSource : Behaviour
     {
-        [SerializeField] private AudioClip m_Clip;
+        [field: SerializeField] public AudioClip clip { get; set; }
 
         // Stand-in inspection: every clip played with PlayOneShot, in order.
         public readonly List<AudioClip> PlayedOneShots = new List<AudioClip>();
-
-        public AudioClip clip
-        {
-            get => m_Clip;
-            set => m_Clip = value;
-        }
 
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f) => PlayedOneShots.Add(clip);
     }
 
     public static class Resources
     {
+        // Texture2D only: reads ResourcesFolder/path.png, its size from the PNG IHDR header; missing -> null.
         public static T Load<T>(string path) where T : Object
         {
-            Texture2D texture = LoadTexture(path);
-            if (texture is null)
-            {
-                return null;
-            }
-            if (typeof(T) == typeof(Sprite))
-            {
-                Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2(0.5f, 0.5f));
-                sprite.name = texture.name;
-                return sprite as T;
-            }
-            return texture as T;
-        }
-
-        // Reads the size from the PNG header (signature, then the IHDR chunk with big-endian width and height).
-        private static Texture2D LoadTexture(string path)
-        {
             string file = Path.Combine(EngineHost.ResourcesFolder, path + ".png");
-            if (!File.Exists(file))
+            if (typeof(T) != typeof(Texture2D) || !File.Exists(file))
             {
                 return null;
             }
-            var header = new byte[24];
+            var h = new byte[24];
             using (FileStream stream = File.OpenRead(file))
             {
-                if (stream.Read(header, 0, 24) < 24)
-                {
-                    return null;
-                }
+                stream.ReadAtLeast(h, 24, false);
             }
-            if (header[0] != 0x89 || header[1] != (byte)'P' || header[2] != (byte)'N' || header[3] != (byte)'G'
-                || header[12] != (byte)'I' || header[13] != (byte)'H' || header[14] != (byte)'D' || header[15] != (byte)'R')
+            if (h[1] != 'P' || h[2] != 'N' || h[3] != 'G' || h[12] != 'I' || h[13] != 'H' || h[14] != 'D' || h[15] != 'R')
             {
                 return null;
             }
-            int width = (header[16] << 24) | (header[17] << 16) | (header[18] << 8) | header[19];
-            int height = (header[20] << 24) | (header[21] << 16) | (header[22] << 8) | header[23];
-            return new Texture2D(width, height) { name = Path.GetFileName(path) };
+            int width = (h[16] << 24) | (h[17] << 16) | (h[18] << 8) | h[19];
+            int height = (h[20] << 24) | (h[21] << 16) | (h[22] << 8) | h[23];
+            return new Texture2D(width, height) { name = Path.GetFileName(path) } as T;
         }
     }
 }

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
@@ -9,10 +10,7 @@ namespace UnityEngine
 {
     public class UnityException : Exception
     {
-        public UnityException(string message)
-            : base(message)
-        {
-        }
+        public UnityException(string message) : base(message) { }
     }
 
     public class Object
@@ -22,31 +20,13 @@ namespace UnityEngine
         private string m_Name = string.Empty;
         internal bool m_Destroyed;
 
-        public virtual string name
-        {
-            get => m_Name;
-            set => m_Name = value;
-        }
-
+        public virtual string name { get => m_Name; set => m_Name = value; }
         public int GetInstanceID() => m_InstanceId;
 
         internal static bool IsAlive(Object o) => o is not null && !o.m_Destroyed;
-
         public static implicit operator bool(Object o) => IsAlive(o);
-
-        public static bool operator ==(Object a, Object b)
-        {
-            bool aNull = !IsAlive(a);
-            bool bNull = !IsAlive(b);
-            if (aNull || bNull)
-            {
-                return aNull && bNull;
-            }
-            return ReferenceEquals(a, b);
-        }
-
+        public static bool operator ==(Object a, Object b) => IsAlive(a) && IsAlive(b) ? ReferenceEquals(a, b) : !IsAlive(a) && !IsAlive(b);
         public static bool operator !=(Object a, Object b) => !(a == b);
-
         public override bool Equals(object other) => other is Object o ? this == o : other == null && !IsAlive(this);
         public override int GetHashCode() => m_InstanceId;
         public override string ToString() => name + " (" + GetType().FullName + ")";
@@ -54,48 +34,27 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent);
 
+        // At once: the object (with its children) leaves the scene and compares equal to null.
         public static void Destroy(Object obj)
         {
-            if (!IsAlive(obj))
+            switch (obj)
             {
-                return;
-            }
-            if (obj is GameObject go)
-            {
-                EngineHost.DestroyGameObject(go);
-            }
-            else if (obj is Transform)
-            {
-                Debug.LogError("Destroying the transform component is not allowed; destroy the GameObject instead.");
-            }
-            else if (obj is Component c)
-            {
-                EngineHost.DestroyComponent(c);
-            }
-            else
-            {
-                obj.m_Destroyed = true;
+                case GameObject go when IsAlive(go):
+                    EngineHost.DestroyGameObject(go);
+                    break;
+                case Transform _:
+                    Debug.LogError("Destroying a Transform is not allowed; destroy its GameObject.");
+                    break;
+                case Component c when IsAlive(c):
+                    EngineHost.DestroyComponent(c);
+                    break;
+                case not null:
+                    obj.m_Destroyed = true;
+                    break;
             }
         }
 
-        public static T FindObjectOfType<T>()
-        {
-            foreach (GameObject go in EngineHost.AllObjects)
-            {
-                if (!go.activeInHierarchy)
-                {
-                    continue;
-                }
-                foreach (Component c in go.m_Components)
-                {
-                    if (c is T found)
-                    {
-                        return found;
-                    }
-                }
-            }
-            return default;
-        }
+        public static T FindObjectOfType<T>() => FindObjectsOfType<T>().FirstOrDefault();
 
         public static T[] FindObjectsOfType<T>()
         {
@@ -104,7 +63,7 @@ namespace UnityEngine
             {
                 if (go.activeInHierarchy)
                 {
-                    ComponentSearch.Collect(go, result);
+                    GameObject.Collect(go, result);
                 }
             }
             return result.ToArray();
@@ -117,10 +76,7 @@ namespace UnityEngine
         internal Transform m_Transform;
         internal bool m_ActiveSelf = true;
 
-        public GameObject()
-            : this("New Game Object")
-        {
-        }
+        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -130,8 +86,7 @@ namespace UnityEngine
             EngineHost.s_Roots.Add(m_Transform);
         }
 
-        public GameObject(string name, params Type[] components)
-            : this(name)
+        public GameObject(string name, params Type[] components) : this(name)
         {
             foreach (Type type in components)
             {
@@ -182,40 +137,14 @@ namespace UnityEngine
             }
         }
 
-        public T GetComponent<T>()
-        {
-            foreach (Component c in m_Components)
-            {
-                if (c is T found)
-                {
-                    return found;
-                }
-            }
-            return default;
-        }
+        internal static void Collect<T>(GameObject go, List<T> result) => result.AddRange(go.m_Components.OfType<T>());
 
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in m_Components)
-            {
-                if (type.IsInstanceOfType(c))
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
-        public T[] GetComponents<T>()
-        {
-            var result = new List<T>();
-            ComponentSearch.Collect(this, result);
-            return result.ToArray();
-        }
+        public T GetComponent<T>() => m_Components.OfType<T>().FirstOrDefault();
+        public Component GetComponent(Type type) => m_Components.Find(type.IsInstanceOfType);
+        public T[] GetComponents<T>() => m_Components.OfType<T>().ToArray();
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_Transform.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_Transform.GetComponentsInChildren<T>(includeInactive);
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type type)
@@ -247,6 +176,7 @@ namespace UnityEngine
             return component;
         }
 
+        // Adding a RectTransform replaces the Transform in place, keeping position, parent and children.
         private void ReplaceTransform(Transform rt)
         {
             Transform old = m_Transform;
@@ -255,15 +185,11 @@ namespace UnityEngine
             rt.m_LocalScale = old.m_LocalScale;
             rt.m_Euler = old.m_Euler;
             rt.m_Parent = old.m_Parent;
-            List<Transform> siblings = old.m_Parent is null ? EngineHost.s_Roots : old.m_Parent.m_Children;
+            List<Transform> siblings = old.Siblings;
             siblings[siblings.IndexOf(old)] = rt;
             rt.m_Children.AddRange(old.m_Children);
-            foreach (Transform child in rt.m_Children)
-            {
-                child.m_Parent = rt;
-            }
-            m_Components[0] = rt;
-            m_Transform = rt;
+            rt.m_Children.ForEach(child => child.m_Parent = rt);
+            m_Components[0] = m_Transform = rt;
             old.m_Destroyed = true;
         }
     }
@@ -278,34 +204,29 @@ namespace UnityEngine
         public override string name
         {
             get => m_GameObject is null ? base.name : m_GameObject.name;
-            set
-            {
-                if (m_GameObject is null)
-                {
-                    base.name = value;
-                }
-                else
-                {
-                    m_GameObject.name = value;
-                }
-            }
+            set => m_GameObject.name = value;
         }
 
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
         public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default;
-        }
+        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var result = new List<T>();
-            ComponentSearch.CollectTree(transform, includeInactive, result);
+            CollectTree(transform, includeInactive, result);
             return result.ToArray();
+        }
+
+        private static void CollectTree<T>(Transform t, bool includeInactive, List<T> result)
+        {
+            if (includeInactive || t.m_GameObject.activeInHierarchy)
+            {
+                GameObject.Collect(t.m_GameObject, result);
+                t.m_Children.ForEach(child => CollectTree(child, includeInactive, result));
+            }
         }
     }
 
@@ -318,14 +239,10 @@ namespace UnityEngine
             get => m_Enabled;
             set
             {
-                if (m_Enabled == value)
+                if (m_Enabled != value)
                 {
-                    return;
-                }
-                m_Enabled = value;
-                if (this is MonoBehaviour mb)
-                {
-                    EngineHost.EnabledChanged(mb);
+                    m_Enabled = value;
+                    EngineHost.EnabledChanged(this);
                 }
             }
         }
@@ -341,86 +258,35 @@ namespace UnityEngine
         internal bool m_Started;
 
         public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);
+        public void StopCoroutine(Coroutine routine) => StopWhere(co => co == routine);
+        public void StopCoroutine(IEnumerator routine) => StopWhere(co => co.m_Root == routine);
+        public void StopAllCoroutines() => StopWhere(co => true);
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine is not null && ReferenceEquals(routine.m_Owner, this))
-            {
-                routine.m_Done = true;
-            }
-        }
-
-        public void StopCoroutine(IEnumerator routine)
+        private void StopWhere(Predicate<Coroutine> match)
         {
             foreach (Coroutine co in EngineHost.s_Coroutines)
             {
-                if (ReferenceEquals(co.m_Owner, this) && co.m_Root == routine)
+                if (ReferenceEquals(co.m_Owner, this) && match(co))
                 {
                     co.m_Done = true;
                 }
             }
         }
 
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine co in EngineHost.s_Coroutines)
-            {
-                if (ReferenceEquals(co.m_Owner, this))
-                {
-                    co.m_Done = true;
-                }
-            }
-        }
-
-        public void Invoke(string methodName, float time) => EngineHost.s_Invokes.Add(new EngineHost.InvokeTimer
-        {
-            Owner = this,
-            Method = methodName,
-            Due = EngineHost.s_Time + time,
-        });
+        public void Invoke(string methodName, float time) =>
+            EngineHost.s_Invokes.Add(new EngineHost.InvokeTimer(this, methodName, EngineHost.s_Time + time));
 
         public void CancelInvoke() => EngineHost.s_Invokes.RemoveAll(t => ReferenceEquals(t.Owner, this));
-        public void CancelInvoke(string methodName) =>
-            EngineHost.s_Invokes.RemoveAll(t => ReferenceEquals(t.Owner, this) && t.Method == methodName);
     }
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-
-        public static ScriptableObject CreateInstance(Type type)
+        public static T CreateInstance<T>() where T : ScriptableObject
         {
-            var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            var so = (T)Activator.CreateInstance(typeof(T), true);
             EngineHost.Send(so, "Awake");
             EngineHost.Send(so, "OnEnable");
             return so;
-        }
-    }
-
-    internal static class ComponentSearch
-    {
-        public static void Collect<T>(GameObject go, List<T> result)
-        {
-            foreach (Component c in go.m_Components)
-            {
-                if (c is T found)
-                {
-                    result.Add(found);
-                }
-            }
-        }
-
-        public static void CollectTree<T>(Transform t, bool includeInactive, List<T> result)
-        {
-            if (!includeInactive && !t.m_GameObject.activeInHierarchy)
-            {
-                return;
-            }
-            Collect(t.m_GameObject, result);
-            foreach (Transform child in t.m_Children)
-            {
-                CollectTree(child, includeInactive, result);
-            }
         }
     }
 
@@ -435,22 +301,12 @@ namespace UnityEngine
             {
                 return cached;
             }
-            var chain = new List<Type>();
+            var fields = new List<FieldInfo>();
             for (Type t = type; t != null && t != stopAt && t != typeof(object); t = t.BaseType)
             {
-                chain.Insert(0, t);
-            }
-            var fields = new List<FieldInfo>();
-            foreach (Type t in chain)
-            {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    bool marked = f.IsPublic || f.IsDefined(typeof(SerializeField), false);
-                    if (marked && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && CanSerialize(f.FieldType))
-                    {
-                        fields.Add(f);
-                    }
-                }
+                fields.InsertRange(0, t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly
+                        && !f.IsDefined(typeof(NonSerializedAttribute), false) && CanSerialize(f.FieldType)));
             }
             return s_Cache[(type, stopAt)] = fields.ToArray();
         }
@@ -461,28 +317,24 @@ namespace UnityEngine
             {
                 return true;
             }
-            if (t.IsArray)
+            if (t.IsArray || t.IsGenericType)
             {
-                return t.GetArrayRank() == 1 && CanSerialize(t.GetElementType());
+                return t.IsArray ? t.GetArrayRank() == 1 && CanSerialize(t.GetElementType())
+                    : t.GetGenericTypeDefinition() == typeof(List<>) && CanSerialize(t.GetGenericArguments()[0]);
             }
-            if (t.IsGenericType)
-            {
-                return t.GetGenericTypeDefinition() == typeof(List<>) && CanSerialize(t.GetGenericArguments()[0]);
-            }
-            if (t.IsValueType)
-            {
-                return t.IsDefined(typeof(SerializableAttribute), false) || (t.Namespace ?? string.Empty).StartsWith("UnityEngine", StringComparison.Ordinal);
-            }
-            return t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t);
-        }
-
-        public static IList NewList(Type listType, int length, out bool isArray)
-        {
-            isArray = listType.IsArray;
-            return isArray ? Array.CreateInstance(listType.GetElementType(), length) : (IList)Activator.CreateInstance(listType);
+            bool serializable = t.IsDefined(typeof(SerializableAttribute), false);
+            return t.IsValueType ? serializable || (t.Namespace ?? string.Empty).StartsWith("UnityEngine", StringComparison.Ordinal)
+                : serializable && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t);
         }
 
         public static Type ElementType(Type listType) => listType.IsArray ? listType.GetElementType() : listType.GetGenericArguments()[0];
+
+        public static IList NewList(Type listType, List<object> items)
+        {
+            Array array = Array.CreateInstance(ElementType(listType), items.Count);
+            Array.Copy(items.ToArray(), array, items.Count);
+            return listType.IsArray ? array : (IList)Activator.CreateInstance(listType, array);
+        }
 
         public static object NewInstance(Type t)
         {
@@ -502,19 +354,12 @@ namespace UnityEngine
     {
         public static Object Clone(Object original, Transform parent)
         {
-            if (!Object.IsAlive(original))
+            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
+            if (!Object.IsAlive(source))
             {
-                throw new ArgumentException("The Object you want to instantiate is null.");
+                throw new ArgumentException("Instantiate needs a live GameObject or component.");
             }
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
-            if (!(original is GameObject) && !(original is Component))
-            {
-                Object copy = (Object)SerializedFields.NewInstance(original.GetType());
-                CopyFields(original, copy, map, 0);
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
-            GameObject source = original as GameObject ?? ((Component)original).gameObject;
             var pairs = new List<(Component, Component)>();
             GameObject clone = CloneTree(source, map, pairs);
             clone.name = source.name + "(Clone)";
@@ -524,15 +369,14 @@ namespace UnityEngine
             }
             if (parent is not null)
             {
-                clone.transform.SetParent(parent, false);
+                clone.m_Transform.SetParent(parent, false);
             }
             return map[original];
         }
 
         private static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map, List<(Component, Component)> pairs)
         {
-            var go = new GameObject(source.name);
-            go.m_ActiveSelf = source.m_ActiveSelf;
+            var go = new GameObject(source.name) { m_ActiveSelf = source.m_ActiveSelf };
             Transform st = source.m_Transform;
             if (st is RectTransform srt)
             {
@@ -574,60 +418,40 @@ namespace UnityEngine
 
         private static object CopyValue(object value, Dictionary<Object, Object> map, int depth)
         {
-            if (value is null)
-            {
-                return null;
-            }
             if (value is Object o)
             {
                 return map.TryGetValue(o, out Object mapped) ? mapped : o;
             }
-            Type t = value.GetType();
-            if (t.IsValueType || value is string)
+            if (value is null || value is string || value.GetType().IsValueType)
             {
                 return value;
             }
             if (value is IList list)
             {
-                IList copy = SerializedFields.NewList(t, list.Count, out bool isArray);
-                for (int i = 0; i < list.Count; i++)
+                var items = new List<object>();
+                foreach (object item in list)
                 {
-                    object item = CopyValue(list[i], map, depth);
-                    if (isArray)
-                    {
-                        copy[i] = item;
-                    }
-                    else
-                    {
-                        copy.Add(item);
-                    }
+                    items.Add(CopyValue(item, map, depth));
                 }
-                return copy;
+                return SerializedFields.NewList(value.GetType(), items);
             }
             if (depth >= 10)
             {
                 return null;
             }
-            object nested = SerializedFields.NewInstance(t);
+            object nested = SerializedFields.NewInstance(value.GetType());
             CopyFields(value, nested, map, depth + 1);
             return nested;
         }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute
-    {
-    }
+    public sealed class SerializeField : Attribute { }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
     {
-        public readonly string header;
-
-        public HeaderAttribute(string header)
-        {
-            this.header = header;
-        }
+        public HeaderAttribute(string header) { }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
@@ -635,31 +459,14 @@ namespace UnityEngine
     {
         internal readonly Type[] m_Types;
 
-        public RequireComponent(Type requiredComponent)
-        {
-            m_Types = new[] { requiredComponent };
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2)
-        {
-            m_Types = new[] { requiredComponent, requiredComponent2 };
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Types = new[] { requiredComponent, requiredComponent2, requiredComponent3 };
-        }
+        public RequireComponent(Type requiredComponent) => m_Types = new[] { requiredComponent };
     }
 
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteInEditMode : Attribute
-    {
-    }
+    public sealed class ExecuteInEditMode : Attribute { }
 
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class DisallowMultipleComponent : Attribute
-    {
-    }
+    public sealed class DisallowMultipleComponent : Attribute { }
 }
 
 namespace UnityEngine.Serialization
@@ -667,11 +474,6 @@ namespace UnityEngine.Serialization
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class FormerlySerializedAsAttribute : Attribute
     {
-        public FormerlySerializedAsAttribute(string oldName)
-        {
-            this.oldName = oldName;
-        }
-
-        public string oldName { get; }
+        public FormerlySerializedAsAttribute(string oldName) { }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the engine's Transform and RectTransform (not the engine): no rotation or scale in positions.
+// Stand-in for the engine's Transform and RectTransform (not the engine): positions add up without rotation or scale.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -12,43 +12,15 @@ namespace UnityEngine
         internal Vector3 m_LocalScale = Vector3.one;
         internal Vector3 m_Euler;
 
-        internal Transform()
-        {
-        }
+        internal Transform() { }
 
-        public Transform parent
-        {
-            get => m_Parent;
-            set => SetParent(value);
-        }
+        internal List<Transform> Siblings => m_Parent is null ? EngineHost.s_Roots : m_Parent.m_Children;
 
-        public Transform root => m_Parent is null ? this : m_Parent.root;
+        public Transform parent { get => m_Parent; set => SetParent(value); }
         public int childCount => m_Children.Count;
 
-        public Transform GetChild(int index)
-        {
-            if (index < 0 || index >= m_Children.Count)
-            {
-                throw new UnityException("Transform child out of bounds");
-            }
-            return m_Children[index];
-        }
-
-        public Transform Find(string path)
-        {
-            Transform current = this;
-            foreach (string part in path.Split('/'))
-            {
-                current = current.m_Children.Find(c => c.name == part);
-                if (current is null)
-                {
-                    return null;
-                }
-            }
-            return current;
-        }
-
-        private List<Transform> Siblings => m_Parent is null ? EngineHost.s_Roots : m_Parent.m_Children;
+        public Transform GetChild(int index) =>
+            index >= 0 && index < m_Children.Count ? m_Children[index] : throw new UnityException("Transform child out of bounds");
 
         public void SetParent(Transform parent, bool worldPositionStays = true)
         {
@@ -73,10 +45,9 @@ namespace UnityEngine
             {
                 position = world;
             }
-            bool nowActive = m_GameObject.activeInHierarchy;
-            if (wasActive != nowActive)
+            if (wasActive != m_GameObject.activeInHierarchy)
             {
-                EngineHost.ActivationChanged(m_GameObject, nowActive);
+                EngineHost.ActivationChanged(m_GameObject, !wasActive);
             }
         }
 
@@ -89,14 +60,9 @@ namespace UnityEngine
             siblings.Insert(Mathf.Clamp(index, 0, siblings.Count), this);
         }
 
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public Vector3 localPosition
-        {
-            get => m_LocalPosition;
-            set => m_LocalPosition = value;
-        }
+        public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
+        public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
+        public Vector3 lossyScale => m_Parent is null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
 
         public Vector3 position
         {
@@ -104,34 +70,16 @@ namespace UnityEngine
             set => m_LocalPosition = m_Parent is null ? value : value - m_Parent.position;
         }
 
-        public Vector3 localScale
-        {
-            get => m_LocalScale;
-            set => m_LocalScale = value;
-        }
-
-        public Vector3 lossyScale => m_Parent is null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
-
+        // Kept in [0, 360) like the engine reports them.
         public Vector3 eulerAngles
         {
             get => m_Euler;
             set => m_Euler = new Vector3(Wrap(value.x), Wrap(value.y), Wrap(value.z));
         }
 
-        public Vector3 localEulerAngles
-        {
-            get => eulerAngles;
-            set => eulerAngles = value;
-        }
-
         public void Rotate(Vector3 eulers) => eulerAngles = m_Euler + eulers;
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
 
-        private static float Wrap(float angle)
-        {
-            angle %= 360f;
-            return angle < 0f ? angle + 360f : angle;
-        }
+        private static float Wrap(float angle) => (angle % 360f + 360f) % 360f;
     }
 
     public sealed class RectTransform : Transform
@@ -139,8 +87,15 @@ namespace UnityEngine
         internal Vector2 m_SizeDelta;
         internal Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
 
-        internal RectTransform()
+        internal RectTransform() { }
+
+        public Vector2 pivot { get => m_Pivot; set => m_Pivot = value; }
+        public Rect rect => new Rect(-m_SizeDelta.x * m_Pivot.x, -m_SizeDelta.y * m_Pivot.y, m_SizeDelta.x, m_SizeDelta.y);
+
+        public Vector2 anchoredPosition
         {
+            get => new Vector2(m_LocalPosition.x, m_LocalPosition.y);
+            set => m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z);
         }
 
         public Vector2 sizeDelta
@@ -162,19 +117,5 @@ namespace UnityEngine
                 }
             }
         }
-
-        public Vector2 pivot
-        {
-            get => m_Pivot;
-            set => m_Pivot = value;
-        }
-
-        public Vector2 anchoredPosition
-        {
-            get => new Vector2(m_LocalPosition.x, m_LocalPosition.y);
-            set => m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z);
-        }
-
-        public Rect rect => new Rect(-m_SizeDelta.x * m_Pivot.x, -m_SizeDelta.y * m_Pivot.y, m_SizeDelta.x, m_SizeDelta.y);
     }
 }

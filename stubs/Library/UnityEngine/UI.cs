@@ -17,14 +17,7 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call) => m_Listeners.Add(call);
         public void RemoveListener(UnityAction call) => m_Listeners.Remove(call);
         public void RemoveAllListeners() => m_Listeners.Clear();
-
-        public void Invoke()
-        {
-            foreach (UnityAction call in m_Listeners.ToArray())
-            {
-                call();
-            }
-        }
+        public void Invoke() => Array.ForEach(m_Listeners.ToArray(), call => call());
     }
 
     public class UnityEvent<T0>
@@ -34,14 +27,7 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call) => m_Listeners.Add(call);
         public void RemoveListener(UnityAction<T0> call) => m_Listeners.Remove(call);
         public void RemoveAllListeners() => m_Listeners.Clear();
-
-        public void Invoke(T0 arg0)
-        {
-            foreach (UnityAction<T0> call in m_Listeners.ToArray())
-            {
-                call(arg0);
-            }
-        }
+        public void Invoke(T0 arg0) => Array.ForEach(m_Listeners.ToArray(), call => call(arg0));
     }
 }
 
@@ -49,47 +35,17 @@ namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour
     {
-        protected UIBehaviour()
-        {
-        }
+        protected UIBehaviour() { }
 
-        protected virtual void Awake()
-        {
-        }
-
-        protected virtual void OnEnable()
-        {
-        }
-
-        protected virtual void Start()
-        {
-        }
-
-        protected virtual void OnDisable()
-        {
-        }
-
-        protected virtual void OnDestroy()
-        {
-        }
-
-        protected virtual void OnRectTransformDimensionsChange()
-        {
-        }
-
+        protected virtual void Awake() { }
+        protected virtual void OnEnable() { }
+        protected virtual void Start() { }
+        protected virtual void OnDisable() { }
+        protected virtual void OnDestroy() { }
+        protected virtual void OnRectTransformDimensionsChange() { }
         public virtual bool IsActive() => isActiveAndEnabled;
 
-        internal void DimensionsChanged()
-        {
-            try
-            {
-                OnRectTransformDimensionsChange();
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-            }
-        }
+        internal void DimensionsChanged() => EngineHost.Guard(OnRectTransformDimensionsChange);
     }
 }
 
@@ -101,43 +57,30 @@ namespace UnityEngine.UI
         void SetLayoutVertical();
     }
 
-    public interface ILayoutSelfController : ILayoutController
-    {
-    }
+    public interface ILayoutSelfController : ILayoutController { }
 
     [Flags]
     public enum DrivenTransformProperties
     {
         None = 0,
-        AnchoredPositionX = 1 << 0,
-        AnchoredPositionY = 1 << 1,
-        SizeDeltaX = 1 << 2,
-        SizeDeltaY = 1 << 3,
-        ScaleX = 1 << 4,
-        ScaleY = 1 << 5,
-        ScaleZ = 1 << 6,
-        AnchoredPosition = AnchoredPositionX | AnchoredPositionY,
-        SizeDelta = SizeDeltaX | SizeDeltaY,
+        AnchoredPosition = 1,
+        SizeDelta = 2,
+        ScaleX = 4,
+        ScaleY = 8,
+        ScaleZ = 16,
         Scale = ScaleX | ScaleY | ScaleZ,
-        All = AnchoredPosition | SizeDelta | Scale,
     }
 
+    // Records nothing: there is no editor to show driven values in.
     public struct DrivenRectTransformTracker
     {
-        public void Add(Object driver, RectTransform rectTransform, DrivenTransformProperties drivenProperties)
-        {
-        }
-
-        public void Clear()
-        {
-        }
+        public void Add(Object driver, RectTransform rectTransform, DrivenTransformProperties drivenProperties) { }
+        public void Clear() { }
     }
 
     public static class LayoutRebuilder
     {
-        public static void MarkLayoutForRebuild(RectTransform rect)
-        {
-        }
+        public static void MarkLayoutForRebuild(RectTransform rect) { }
     }
 
     public struct TextGenerationSettings
@@ -152,32 +95,17 @@ namespace UnityEngine.UI
     // Measures a character as 0.5 * size wide and a line as size high, on one line.
     public class TextGenerator
     {
-        public TextGenerator()
-        {
-        }
-
-        public TextGenerator(int initialCapacity)
-        {
-        }
-
         public int fontSizeUsedForBestFit { get; private set; }
 
+        // Best fit: the largest size in [min, max] at which the text fits the extents (min if none does).
         public bool Populate(string str, TextGenerationSettings settings)
         {
             int length = (str ?? string.Empty).Length;
-            if (!settings.resizeTextForBestFit)
+            int size = settings.resizeTextForBestFit ? settings.resizeTextMaxSize : settings.fontSize;
+            while (settings.resizeTextForBestFit && size > settings.resizeTextMinSize
+                && (length * 0.5f * size > settings.generationExtents.x || size > settings.generationExtents.y))
             {
-                fontSizeUsedForBestFit = settings.fontSize;
-                return true;
-            }
-            int size = settings.resizeTextMinSize;
-            for (int s = settings.resizeTextMaxSize; s >= settings.resizeTextMinSize; s--)
-            {
-                if (length * 0.5f * s <= settings.generationExtents.x && s <= settings.generationExtents.y)
-                {
-                    size = s;
-                    break;
-                }
+                size--;
             }
             fontSizeUsedForBestFit = size;
             return true;
@@ -187,17 +115,12 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
     {
-        [SerializeField] private Color m_Color = Color.white;
-
-        public virtual Color color
-        {
-            get => m_Color;
-            set => m_Color = value;
-        }
-
+        [field: SerializeField] public virtual Color color { get; set; } = Color.white;
         public RectTransform rectTransform => transform as RectTransform;
     }
 
+    // cachedTextGenerator is repopulated with the text's own settings and rect size whenever text, fontSize or
+    // the best-fit settings change while resizeTextForBestFit is on.
     public class Text : Graphic
     {
         [SerializeField] private string m_Text = string.Empty;
@@ -207,35 +130,11 @@ namespace UnityEngine.UI
         [SerializeField] private int m_MaxSize = 40;
         private TextGenerator m_Generator;
 
-        public virtual string text
-        {
-            get => m_Text;
-            set => Change(ref m_Text, value ?? string.Empty);
-        }
-
-        public int fontSize
-        {
-            get => m_FontSize;
-            set => Change(ref m_FontSize, value);
-        }
-
-        public bool resizeTextForBestFit
-        {
-            get => m_BestFit;
-            set => Change(ref m_BestFit, value);
-        }
-
-        public int resizeTextMinSize
-        {
-            get => m_MinSize;
-            set => Change(ref m_MinSize, value);
-        }
-
-        public int resizeTextMaxSize
-        {
-            get => m_MaxSize;
-            set => Change(ref m_MaxSize, value);
-        }
+        public virtual string text { get => m_Text; set => Change(ref m_Text, value ?? string.Empty); }
+        public int fontSize { get => m_FontSize; set => Change(ref m_FontSize, value); }
+        public bool resizeTextForBestFit { get => m_BestFit; set => Change(ref m_BestFit, value); }
+        public int resizeTextMinSize { get => m_MinSize; set => Change(ref m_MinSize, value); }
+        public int resizeTextMaxSize { get => m_MaxSize; set => Change(ref m_MaxSize, value); }
 
         public TextGenerator cachedTextGenerator
         {
@@ -244,7 +143,7 @@ namespace UnityEngine.UI
                 if (m_Generator is null)
                 {
                     m_Generator = new TextGenerator();
-                    Repopulate();
+                    Change(ref m_Text, m_Text);
                 }
                 return m_Generator;
             }
@@ -262,41 +161,26 @@ namespace UnityEngine.UI
         private void Change<T>(ref T field, T value)
         {
             field = value;
-            Repopulate();
-        }
-
-        private void Repopulate()
-        {
-            if (m_BestFit && m_GameObject is not null)
+            if (m_BestFit && rectTransform is RectTransform rt)
             {
-                RectTransform rt = rectTransform;
-                cachedTextGenerator.Populate(m_Text, GetGenerationSettings(rt is null ? Vector2.zero : rt.rect.size));
+                cachedTextGenerator.Populate(m_Text, GetGenerationSettings(rt.rect.size));
             }
         }
     }
 
     public class Image : Graphic
     {
-        [SerializeField] private Sprite m_Sprite;
         [SerializeField] private float m_FillAmount = 1f;
 
-        public Sprite sprite
-        {
-            get => m_Sprite;
-            set => m_Sprite = value;
-        }
+        [field: SerializeField] public Sprite sprite { get; set; }
+        public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
 
-        public float fillAmount
-        {
-            get => m_FillAmount;
-            set => m_FillAmount = Mathf.Clamp01(value);
-        }
-
+        // The sprite's pixel size, at 100 pixels per unit like a default canvas.
         public void SetNativeSize()
         {
-            if (m_Sprite is not null && rectTransform is not null)
+            if (sprite is not null && rectTransform is RectTransform rt)
             {
-                rectTransform.sizeDelta = m_Sprite.rect.size * (100f / m_Sprite.pixelsPerUnit);
+                rt.sizeDelta = sprite.rect.size * (100f / sprite.pixelsPerUnit);
             }
         }
     }
@@ -310,137 +194,51 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour
     {
-        [SerializeField] private bool m_Interactable = true;
         [SerializeField] private Graphic m_TargetGraphic;
-        [SerializeField] private SpriteState m_SpriteState;
 
-        public bool interactable
-        {
-            get => m_Interactable;
-            set => m_Interactable = value;
-        }
+        [field: SerializeField] public bool interactable { get; set; } = true;
+        [field: SerializeField] public SpriteState spriteState { get; set; }
 
-        public Graphic targetGraphic
-        {
-            get => m_TargetGraphic;
-            set => m_TargetGraphic = value;
-        }
-
-        public Image image
-        {
-            get => m_TargetGraphic as Image ?? GetComponent<Image>();
-            set => m_TargetGraphic = value;
-        }
-
-        public SpriteState spriteState
-        {
-            get => m_SpriteState;
-            set => m_SpriteState = value;
-        }
+        // The target graphic, else the Image on the same object.
+        public Image image { get => m_TargetGraphic as Image ?? GetComponent<Image>(); set => m_TargetGraphic = value; }
     }
 
     public class Button : Selectable
     {
-        public class ButtonClickedEvent : UnityEvent
-        {
-        }
+        public class ButtonClickedEvent : UnityEvent { }
 
-        private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick
-        {
-            get => m_OnClick;
-            set => m_OnClick = value;
-        }
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
     }
 
     public class InputField : Selectable
     {
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
+        public class SubmitEvent : UnityEvent<string> { }
 
         [SerializeField] private string m_Text = string.Empty;
-        private SubmitEvent m_OnEndEdit = new SubmitEvent();
         internal bool m_Focused;
 
-        public string text
-        {
-            get => m_Text;
-            set => m_Text = value ?? string.Empty;
-        }
-
-        public SubmitEvent onEndEdit
-        {
-            get => m_OnEndEdit;
-            set => m_OnEndEdit = value;
-        }
-
+        public string text { get => m_Text; set => m_Text = value ?? string.Empty; }
+        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public bool isFocused => m_Focused;
-
         public void ActivateInputField() => m_Focused = isActiveAndEnabled && interactable;
-        public void DeactivateInputField() => m_Focused = false;
     }
 
     public class CanvasScaler : UIBehaviour
     {
-        [SerializeField] private float m_MatchWidthOrHeight;
-
-        public float matchWidthOrHeight
-        {
-            get => m_MatchWidthOrHeight;
-            set => m_MatchWidthOrHeight = value;
-        }
+        [field: SerializeField] public float matchWidthOrHeight { get; set; }
     }
 
     public class GridLayoutGroup : UIBehaviour
     {
-        [SerializeField] private Vector2 m_CellSize = new Vector2(100f, 100f);
-        [SerializeField] private Vector2 m_Spacing;
-
-        public Vector2 cellSize
-        {
-            get => m_CellSize;
-            set => m_CellSize = value;
-        }
-
-        public Vector2 spacing
-        {
-            get => m_Spacing;
-            set => m_Spacing = value;
-        }
+        [field: SerializeField] public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
+        [field: SerializeField] public Vector2 spacing { get; set; }
     }
 
     public class ScrollRect : UIBehaviour
     {
-        [SerializeField] private RectTransform m_Content;
-        private Vector2 m_Velocity;
-        private Vector2 m_NormalizedPosition = Vector2.one;
-
-        public RectTransform content
-        {
-            get => m_Content;
-            set => m_Content = value;
-        }
-
-        public Vector2 velocity
-        {
-            get => m_Velocity;
-            set => m_Velocity = value;
-        }
-
-        public float verticalNormalizedPosition
-        {
-            get => m_NormalizedPosition.y;
-            set => m_NormalizedPosition.y = value;
-        }
-
-        public float horizontalNormalizedPosition
-        {
-            get => m_NormalizedPosition.x;
-            set => m_NormalizedPosition.x = value;
-        }
-
-        public void StopMovement() => m_Velocity = Vector2.zero;
+        [field: SerializeField] public RectTransform content { get; set; }
+        public Vector2 velocity { get; set; }
+        public float verticalNormalizedPosition { get; set; } = 1f;
+        public void StopMovement() => velocity = Vector2.zero;
     }
 }

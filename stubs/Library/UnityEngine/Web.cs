@@ -6,10 +6,10 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Net.Http;
 using System.Reflection;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
-using UnityEngine.Serialization;
 
 namespace UnityEngine
 {
@@ -28,10 +28,7 @@ namespace UnityEngine
         private string m_Text = string.Empty;
         private string m_Error;
 
-        public WWW(string url)
-            : this(url, null)
-        {
-        }
+        public WWW(string url) : this(url, null) { }
 
         public WWW(string url, WWWForm form)
         {
@@ -69,38 +66,29 @@ namespace UnityEngine
         public string error => m_Done ? m_Error : null;
         public override bool keepWaiting => !m_Done;
 
-        public void Dispose()
-        {
-        }
+        public void Dispose() { }
     }
 
+    // Serializes public and [SerializeField] instance fields (not properties): numbers, bools, strings, enums as ints,
+    // nested [Serializable] classes, arrays and List<T>. Object references are written as {"instanceID":n} and not read back.
     public static class JsonUtility
     {
         private const int MaxDepth = 10;
 
         public static string ToJson(object obj) => ToJson(obj, false);
 
-        public static string ToJson(object obj, bool prettyPrint)
-        {
-            if (obj is null)
-            {
-                return string.Empty;
-            }
-            JsonObject json = WriteObject(obj, 0);
-            return json.ToJsonString(new JsonSerializerOptions { WriteIndented = prettyPrint });
-        }
+        public static string ToJson(object obj, bool prettyPrint) => obj is null ? string.Empty
+            : WriteObject(obj, 0).ToJsonString(new JsonSerializerOptions { WriteIndented = prettyPrint, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
 
-        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-
-        public static object FromJson(string json, Type type)
+        public static T FromJson<T>(string json)
         {
             if (string.IsNullOrWhiteSpace(json))
             {
-                return type.IsValueType ? Activator.CreateInstance(type) : null;
+                return default;
             }
-            if (typeof(Object).IsAssignableFrom(type))
+            if (typeof(Object).IsAssignableFrom(typeof(T)))
             {
-                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
+                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + typeof(T).Name + "'.");
             }
             JsonNode node;
             try
@@ -111,45 +99,49 @@ namespace UnityEngine
             {
                 throw new ArgumentException("JSON parse error: " + e.Message);
             }
-            if (!(node is JsonObject obj))
-            {
-                throw new ArgumentException("JSON must represent an object type.");
-            }
-            object result = SerializedFields.NewInstance(type);
-            ReadFields(obj, result, 0);
-            return result;
+            return node is JsonObject obj ? (T)Read(obj, typeof(T), 0) : throw new ArgumentException("JSON must represent an object type.");
         }
 
         private static Type StopAt(Type t) =>
-            typeof(MonoBehaviour).IsAssignableFrom(t) ? typeof(MonoBehaviour)
-            : typeof(ScriptableObject).IsAssignableFrom(t) ? typeof(ScriptableObject) : typeof(Object);
+            typeof(MonoBehaviour).IsAssignableFrom(t) ? typeof(MonoBehaviour) : typeof(ScriptableObject).IsAssignableFrom(t) ? typeof(ScriptableObject) : typeof(Object);
 
         private static JsonObject WriteObject(object obj, int depth)
         {
             var json = new JsonObject();
-            foreach (FieldInfo f in SerializedFields.Of(obj.GetType(), StopAt(obj.GetType())))
+            if (depth < MaxDepth)
             {
-                json[f.Name] = Write(f.GetValue(obj), f.FieldType, depth + 1);
+                foreach (FieldInfo f in SerializedFields.Of(obj.GetType(), StopAt(obj.GetType())))
+                {
+                    json[f.Name] = Write(f.GetValue(obj), f.FieldType, depth + 1);
+                }
             }
             return json;
         }
 
         private static JsonNode Write(object value, Type type, int depth)
         {
+            if (typeof(Object).IsAssignableFrom(type))
+            {
+                return new JsonObject { ["instanceID"] = value is Object o && Object.IsAlive(o) ? o.GetInstanceID() : 0 };
+            }
             switch (value)
             {
-                case Object o:
-                    return new JsonObject { ["instanceID"] = Object.IsAlive(o) ? o.GetInstanceID() : 0 };
+                case null when type == typeof(string):
+                    return JsonValue.Create(string.Empty);
+                case null when type.IsArray || typeof(IList).IsAssignableFrom(type):
+                    return new JsonArray();
+                case null:
+                    return WriteObject(SerializedFields.NewInstance(type), depth);
                 case string s:
                     return JsonValue.Create(s);
                 case bool b:
                     return JsonValue.Create(b);
-                case Enum e:
-                    return JsonValue.Create(Convert.ToInt64(e, CultureInfo.InvariantCulture));
                 case float f:
                     return JsonValue.Create(f);
                 case double d:
                     return JsonValue.Create(d);
+                case Enum e:
+                    return JsonValue.Create(Convert.ToInt64(e, CultureInfo.InvariantCulture));
                 case IList list:
                     var array = new JsonArray();
                     foreach (object item in list)
@@ -158,66 +150,12 @@ namespace UnityEngine
                     }
                     return array;
             }
-            if (value is not null && type.IsPrimitive)
-            {
-                return JsonValue.Create(Convert.ToDecimal(value, CultureInfo.InvariantCulture));
-            }
-            if (value is null)
-            {
-                if (type == typeof(string))
-                {
-                    return JsonValue.Create(string.Empty);
-                }
-                if (type.IsArray || typeof(IList).IsAssignableFrom(type))
-                {
-                    return new JsonArray();
-                }
-                if (typeof(Object).IsAssignableFrom(type))
-                {
-                    return new JsonObject { ["instanceID"] = 0 };
-                }
-                if (depth >= MaxDepth)
-                {
-                    return new JsonObject();
-                }
-                value = SerializedFields.NewInstance(type);
-            }
-            return depth >= MaxDepth ? new JsonObject() : WriteObject(value, depth);
+            return type.IsPrimitive ? JsonValue.Create(Convert.ToDecimal(value, CultureInfo.InvariantCulture)) : WriteObject(value, depth);
         }
 
-        private static void ReadFields(JsonObject json, object target, int depth)
-        {
-            foreach (FieldInfo f in SerializedFields.Of(target.GetType(), StopAt(target.GetType())))
-            {
-                if (!json.TryGetPropertyValue(f.Name, out JsonNode node))
-                {
-                    bool found = false;
-                    foreach (FormerlySerializedAsAttribute old in f.GetCustomAttributes<FormerlySerializedAsAttribute>())
-                    {
-                        if (json.TryGetPropertyValue(old.oldName, out node))
-                        {
-                            found = true;
-                            break;
-                        }
-                    }
-                    if (!found)
-                    {
-                        continue;
-                    }
-                }
-                if (!typeof(Object).IsAssignableFrom(f.FieldType))
-                {
-                    f.SetValue(target, Read(node, f.FieldType, depth + 1));
-                }
-            }
-        }
-
+        // Missing keys keep the defaults; unreadable values read as the type's default.
         private static object Read(JsonNode node, Type type, int depth)
         {
-            if (typeof(Object).IsAssignableFrom(type))
-            {
-                return null;
-            }
             JsonValueKind kind = node is null ? JsonValueKind.Null : node.GetValueKind();
             if (type == typeof(string))
             {
@@ -229,46 +167,29 @@ namespace UnityEngine
             }
             if (type.IsEnum || type.IsPrimitive)
             {
-                if (kind != JsonValueKind.Number)
-                {
-                    if (type.IsEnum && kind == JsonValueKind.String && Enum.TryParse(type, node.GetValue<string>(), true, out object named))
-                    {
-                        return named;
-                    }
-                    return Activator.CreateInstance(type);
-                }
-                if (type.IsEnum)
-                {
-                    return Enum.ToObject(type, (long)node.GetValue<double>());
-                }
-                if (type == typeof(float) || type == typeof(double))
-                {
-                    return Convert.ChangeType(node.GetValue<double>(), type, CultureInfo.InvariantCulture);
-                }
-                return Convert.ChangeType(node.AsValue().TryGetValue(out long whole) ? whole : (long)node.GetValue<double>(), type, CultureInfo.InvariantCulture);
+                double number = kind == JsonValueKind.Number ? node.GetValue<double>() : 0;
+                return type.IsEnum ? Enum.ToObject(type, (long)number)
+                    : Convert.ChangeType(type == typeof(float) || type == typeof(double) ? number : Math.Truncate(number), type, CultureInfo.InvariantCulture);
             }
             if (type.IsArray || typeof(IList).IsAssignableFrom(type))
             {
-                var items = node as JsonArray ?? new JsonArray();
-                IList list = SerializedFields.NewList(type, items.Count, out bool isArray);
-                for (int i = 0; i < items.Count; i++)
+                var items = new List<object>();
+                foreach (JsonNode item in node as JsonArray ?? new JsonArray())
                 {
-                    object item = Read(items[i], SerializedFields.ElementType(type), depth + 1);
-                    if (isArray)
-                    {
-                        list[i] = item;
-                    }
-                    else
-                    {
-                        list.Add(item);
-                    }
+                    items.Add(Read(item, SerializedFields.ElementType(type), depth + 1));
                 }
-                return list;
+                return SerializedFields.NewList(type, items);
             }
             object result = SerializedFields.NewInstance(type);
             if (node is JsonObject obj && depth < MaxDepth)
             {
-                ReadFields(obj, result, depth);
+                foreach (FieldInfo f in SerializedFields.Of(type, StopAt(type)))
+                {
+                    if (obj.TryGetPropertyValue(f.Name, out JsonNode value) && !typeof(Object).IsAssignableFrom(f.FieldType))
+                    {
+                        f.SetValue(result, Read(value, f.FieldType, depth + 1));
+                    }
+                }
             }
             return result;
         }
