@@ -32,6 +32,7 @@ namespace Start
 
         private static Scene s_Scene;
         private static int s_SeenAlerts;
+        private static int s_SeenPrompts;
         private static int s_SeenUrls;
 
         public static void Main(string[] args)
@@ -266,6 +267,10 @@ namespace Start
             for (; s_SeenAlerts < NativeToolkit.Alerts.Count; s_SeenAlerts++)
             {
                 Console.WriteLine("alert: " + NativeToolkit.Alerts[s_SeenAlerts]);
+            }
+            for (; s_SeenPrompts < NativeToolkit.RatePrompts.Count; s_SeenPrompts++)
+            {
+                Console.WriteLine("rate prompt: " + NativeToolkit.RatePrompts[s_SeenPrompts]);
             }
             for (; s_SeenUrls < EngineHost.OpenedUrls.Count; s_SeenUrls++)
             {

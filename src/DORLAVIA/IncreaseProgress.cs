@@ -166,20 +166,10 @@ namespace DORLAVIA
         {
             if (target > m_TargetNumber)
             {
-                // A gain of exactly one whole step from the current value jumps straight there.
-                // This skips the animation and the callback checks. Example: from 4.0, a target of
-                // 5 jumps.
-                if (target == Mathf.FloorToInt(m_CurrentNumber) + 1)
-                {
-                    ResetProgress(target);
-                }
-                else
-                {
-                    m_TargetNumber = target;
-                    // The speed is set so the rest of the gap closes in m_TimeFx seconds. Example:
-                    // from 2 to 8 with timeFx 1 gives 6 units per second.
-                    m_SpeedIncre = (m_TargetNumber - m_CurrentNumber) / m_TimeFx;
-                }
+                m_TargetNumber = target;
+                // The speed is set so the rest of the gap closes in m_TimeFx seconds. Example:
+                // from 2 to 8 with timeFx 1 gives 6 units per second.
+                m_SpeedIncre = (m_TargetNumber - m_CurrentNumber) / m_TimeFx;
             }
         }
     }

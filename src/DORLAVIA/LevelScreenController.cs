@@ -64,6 +64,12 @@ public class LevelScreenController : MonoBehaviour
             case GameEvent.CLICK_TAB_LEVEL:
                 OnClickThisTab();
                 break;
+            case GameEvent.CLICK_PLAY_LEVEL:
+            case GameEvent.FIRST_TIME_PLAY:
+                {
+                    m_IsActive = true;
+                }
+                break;
             case GameEvent.UPDATE_RUBY:
                 {
                     UpdateRubyText((int)param[0]);
@@ -120,6 +126,7 @@ public class LevelScreenController : MonoBehaviour
                     ShowStarByScore(0);
 
                     m_GameProgress.ResetScoreLevel();
+                    Systems.HitPoint.OnUndoScore(0);
                     m_IngameIndex.text = (m_ListLevelDatas.currentIndex + 1).ToString();
                 }
                 break;
@@ -134,12 +141,6 @@ public class LevelScreenController : MonoBehaviour
                     ShowWin();
                 }
 
-                break;
-            case GameEvent.CLICK_PLAY_LEVEL:
-            case GameEvent.FIRST_TIME_PLAY:
-                {
-                    m_IsActive = true;
-                }
                 break;
             case GameEvent.CLICK_MENU:
                 {
