@@ -227,7 +227,6 @@ namespace DORLAVIA {
 			HidePausePopup();
 			HideSettingPopup();
 
-            FixPlayArea();
 			RectTransform m_tabRect = m_Tab.GetComponent<RectTransform>();
 			float tabWidth = m_tabRect.rect.width;
 			float tabHeight = m_tabRect.rect.height;
@@ -302,6 +301,9 @@ namespace DORLAVIA {
 
 				StartCoroutine(IEDelayInitSwipeMenu());
 			}
+
+            // The collider is sized once the camera has its final aspect.
+            FixPlayArea();
 
 			//Fix Logo
 			if (aspect > 1.8888888f)
