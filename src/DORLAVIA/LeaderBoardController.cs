@@ -53,8 +53,8 @@ namespace DORLAVIA
                 // Login is locked before the call, so repeated taps can't start a second sign-in
                 // while the first is pending.
                 case GameEvent.CLICK_FB_LOGIN:
-                    m_Login.LockLogin();
                     m_Login.CloseNameInput();
+                    m_Login.LockLogin();
                     ServicesManager.Instance.LoginFacebook(isSuccess =>
                     {
                         if (isSuccess)
