@@ -153,5 +153,10 @@ public class WidgetTests : SceneTest
         {
             S.Find<ButtonSound>("SoundBtn").SetState(on); Equal((on, !on), (S.Find("SoundOn").activeSelf, S.Find("SoundOff").activeSelf));
         }
+        var tut = N("Tut").gameObject.AddComponent<ButtonTut>();
+        Set(tut, "m_Normal", N("Normal", tut.transform).gameObject);
+        Set(tut, "m_Pressed", N("Pressed", tut.transform).gameObject);
+        tut.SetPressed(true); Equal((false, true), (Active("Normal"), Active("Pressed")));
+        tut.Init(); Equal((true, false), (Active("Normal"), Active("Pressed")));
     }
 }

@@ -231,6 +231,15 @@ namespace Start
             {
                 line.Append(" input=\"" + input.text + "\"");
             }
+            var sprite = go.GetComponent<SpriteRenderer>();
+            if (sprite != null)
+            {
+                line.Append(" sprite=" + sprite.sprite.name + " alpha=" + sprite.color.a.ToString("0.00"));
+            }
+            if (go.transform.localScale != Vector3.one || go.transform.eulerAngles.z != 0f)
+            {
+                line.Append(" scale=" + go.transform.localScale + " rotation=" + go.transform.eulerAngles.z.ToString("0.#"));
+            }
             var particles = go.GetComponent<ParticleSystem>();
             if (particles != null && particles.isPlaying)
             {
@@ -255,7 +264,8 @@ namespace Start
                 + ", bonus damage " + Systems.HitPoint.BonusDam + ", time scale " + Time.timeScale);
             foreach (var noti in LocalNotification.Pending)
             {
-                Console.WriteLine("reminder " + noti);
+                Console.WriteLine("reminder " + noti.Id + " in " + noti.DelayMs / 60000 + " min: " + noti.Title + ": "
+                    + noti.Message + (noti.Sound ? " (sound " + noti.SoundName + ")" : string.Empty));
             }
         }
 
