@@ -129,6 +129,7 @@ public class LeaderBoardTests : SceneTest
     {
         string me = Guest();
         for (int i = 0; i < 50; i++) Seed("z" + U(), "classic", 13);
+        Click("ClassicLBBtn"); // with the board loaded, the next click fetches only after its submit
         Best("classic", "12");
         Click("ClassicLBBtn");
         Assert.Equal(("lb_classic_on", "lb_level_off"), (SpriteOf("ClassicLBBtn"), SpriteOf("LevelLBBtn")));
