@@ -25,36 +25,12 @@ namespace Root
 
         public void SubmitBestHighScore(string boardId, Action<bool> callback)
         {
-            string userId;
-            if (!TryGetUserId(out userId))
-            {
-                Invoke(callback, false);
-                return;
-            }
-
-            WWWForm form = new WWWForm();
-            form.AddField("fbId", userId);
-            form.AddField("board", boardId);
-            form.AddField("score", GetBestHighScore(boardId).ToString());
-            m_Coroutiner.StartCoroutine(IESubmit(SubmitScoreUrl, form, callback));
+            Submit(SubmitScoreUrl, callback, boardId, null);
         }
 
         public void SubmitBestHighScore2(string boardId, string boardId2, Action<bool> callback)
         {
-            string userId;
-            if (!TryGetUserId(out userId))
-            {
-                Invoke(callback, false);
-                return;
-            }
-
-            WWWForm form = new WWWForm();
-            form.AddField("fbId", userId);
-            form.AddField("board", boardId);
-            form.AddField("score", GetBestHighScore(boardId).ToString());
-            form.AddField("board2", boardId2);
-            form.AddField("score2", GetBestHighScore(boardId2).ToString());
-            m_Coroutiner.StartCoroutine(IESubmit(SubmitScore2Url, form, callback));
+            Submit(SubmitScore2Url, callback, boardId, boardId2);
         }
 
         public int GetBestHighScore(string boardId)
@@ -74,6 +50,28 @@ namespace Root
             {
                 m_Data.SetString(boardId, score.ToString());
             }
+        }
+
+        // Sends the stored best of boardId, and of boardId2 for a pair board.
+        private void Submit(string url, Action<bool> callback, string boardId, string boardId2)
+        {
+            string userId;
+            if (!TryGetUserId(out userId))
+            {
+                Invoke(callback, false);
+                return;
+            }
+
+            WWWForm form = new WWWForm();
+            form.AddField("fbId", userId);
+            form.AddField("board", boardId);
+            form.AddField("score", GetBestHighScore(boardId).ToString());
+            if (boardId2 != null)
+            {
+                form.AddField("board2", boardId2);
+                form.AddField("score2", GetBestHighScore(boardId2).ToString());
+            }
+            m_Coroutiner.StartCoroutine(IESubmit(url, form, callback));
         }
 
         private bool TryGetUserId(out string userId)
