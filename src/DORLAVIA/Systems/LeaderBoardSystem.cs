@@ -125,8 +125,6 @@ namespace DORLAVIA
         public EnhancedScrollerCellView GetCellView(EnhancedScroller scroller, int dataIndex, int cellIndex)
         {
             LBUserUI cell = scroller.GetCellView(m_UserViewPrefab) as LBUserUI;
-            // A recycled cell may have been hidden for an empty row, so it is shown again here.
-            cell.gameObject.SetActive(true);
             cell.SetData(dataIndex);
             return cell;
         }
