@@ -23,14 +23,12 @@ public class LeaderBoardTests : SceneTest
         EngineHost.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Raise(CLICK_TAB_LB);
         Assert.Equal("NoInternet", Shown("NoInternet", "LBLogin", "LBTable"));
-        Raise(CLICK_TAB_SHOP);
-        Raise(CLICK_TAB_LB);
+        Raise(CLICK_TAB_SHOP); Raise(CLICK_TAB_LB);
         Assert.Equal("LBLogin", Shown("NoInternet", "LBLogin", "LBTable"));
         Guest();
         Click("FriendLBBtn");
         Click("ClassicLBBtn");
-        Raise(CLICK_TAB_SHOP);
-        Raise(CLICK_TAB_LB);
+        Raise(CLICK_TAB_SHOP); Raise(CLICK_TAB_LB);
         EngineHost.Settle();
         Assert.Equal("LBTable WorldTable", Shown("LBLogin", "LBTable", "WorldTable", "FriendTable"));
         Assert.Equal("lb_level_on", SpriteOf("LevelLBBtn"));
@@ -73,14 +71,13 @@ public class LeaderBoardTests : SceneTest
         FB.TestUserId = id;
         Raise(CLICK_TAB_LB);
         EngineHost.Click(Btn("FacebookLoginBtn"));
-        bool locked = !Btn("FacebookLoginBtn").interactable;
+        Assert.False(Btn("FacebookLoginBtn").interactable); // locked while check_facebook is pending
         EngineHost.Settle();
         Assert.Equal("EnterName", Shown("EnterName", "LBTable"));
         Confirm(name);
         Assert.Equal("LBTable", Shown("EnterName", "LBTable"));
         Assert.Contains(name, Post("check_facebook", "fbId", id));
         Assert.Equal("vn", ServicesManager.Login().GetCountry());
-        Assert.True(locked, "buttons reopened before check_facebook answered");
     }
 
     [Fact]
@@ -102,12 +99,12 @@ public class LeaderBoardTests : SceneTest
     [Fact]
     public void HundredBallBoardFillsCellsAndSyncsOwnBest()
     {
-        string me = Guest(), a = "a" + U(), b = "b" + U(), c = "c" + U();
+        string me = Guest(), a = "a" + U(), b = "b" + U();
         Post("submit_name", "fbId", a, "name", "Ann" + a);
         Post("submit_country", "fbId", a, "country", "jp");
         Seed(a, "balls100", 2000000002);
         Seed(b, "balls100", 2000000001);
-        Seed(c, "balls100", 5);
+        Seed("c" + U(), "balls100", 5);
         Seed(me, "balls100", 2000000000);
         Best("balls100", "12");
         Click("100BallLBBtn");
@@ -143,17 +140,18 @@ public class LeaderBoardTests : SceneTest
     }
 
     [Fact]
-    public void LevelBoardRanksByLevelThenStarsAndFriendShowsPlaceholder()
+    public void LevelBoardRanksLevelThenStarsFriendShowsPlaceholder()
     {
         string me = Guest(), a = "a" + U(), b = "b" + U();
         foreach (var (id, star) in new[] { (a, "2"), (b, "3") })
             Post("submit_score2", "fbId", id, "board", "level_best", "score", "2000000000", "board2", "level_star", "score2", star);
         Best("level_best", "12");
         Best("level_star", "3");
+        var views = new[] { "WorldTable", "LBList", "FriendTable", "FriendComingSoon" };
         Click("FriendLBBtn");
-        Assert.Equal("FriendTable FriendComingSoon", Shown("WorldTable", "LBList", "FriendTable", "FriendComingSoon"));
+        Assert.Equal("FriendTable FriendComingSoon", Shown(views));
         Click("WorldLBBtn");
-        Assert.Equal("WorldTable LBList", Shown("WorldTable", "LBList", "FriendTable", "FriendComingSoon"));
+        Assert.Equal("WorldTable LBList", Shown(views));
         Click("LevelLBBtn");
         var cells = Cells();
         var names = cells.Select(x => T(x, "m_UserName")).ToList();
@@ -168,8 +166,7 @@ public class LeaderBoardTests : SceneTest
     public void PauseSubmitsTheThreeBests()
     {
         string me = Guest();
-        foreach (var (board, best) in new[] { ("balls100", "7"), ("classic", "8"), ("level_best", "9"), ("level_star", "2") })
-            Best(board, best);
+        Best("balls100", "7"); Best("classic", "8"); Best("level_best", "9"); Best("level_star", "2");
         Raise(CLICK_PAUSE);
         EngineHost.Settle();
         JsonElement level = Own(me, "level_best", "level_star");
@@ -205,7 +202,7 @@ public class LeaderBoardTests : SceneTest
         EngineHost.EndEdit(S.Find<InputField>("NameInput"), name); Click("ConfirmNameBtn");
     }
 
-    // Other players' clients, via the proxy.
+    // Other players' clients.
     private static string Post(string path, params string[] kv)
     {
         var form = new Dictionary<string, string>();
