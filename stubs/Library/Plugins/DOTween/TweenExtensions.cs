@@ -58,11 +58,6 @@ namespace DG.Tweening
                 p => target.localScale = Vector3.LerpUnclamped(from, endValue, p));
         }
 
-        public static Tweener DOScale(this Transform target, float endValue, float duration)
-        {
-            return target.DOScale(new Vector3(endValue, endValue, endValue), duration);
-        }
-
         public static Tweener DOMoveY(this Transform target, float endValue, float duration)
         {
             float from = 0f;
