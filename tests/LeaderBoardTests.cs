@@ -163,6 +163,18 @@ public class LeaderBoardTests : SceneTest
     }
 
     [Fact]
+    public void WorldBoardLoadsTheModeChosenOnFriendBoard()
+    {
+        Guest();
+        Click("ClassicLBBtn");
+        Best("level_best", "5"); Best("level_star", "12");
+        Click("FriendLBBtn"); Click("LevelLBBtn"); Click("WorldLBBtn");
+        var cells = Cells();
+        Assert.True(cells.Count > 0 && cells.All(x => On(x, "m_LevelMode") && !On(x, "m_ClassicMode")));
+        Assert.Equal(("MyRowLevelMode", "5", "12"), (Shown("MyRowClassic", "MyRowLevelMode"), TextOf("MyRowLevel"), TextOf("MyRowStar")));
+    }
+
+    [Fact]
     public void PauseSubmitsTheThreeBests()
     {
         string me = Guest();

@@ -181,7 +181,13 @@ namespace DORLAVIA
 
                     break;
 
-                case GameEvent.CLICK_WORLD_LB: ClickWorldLB(); break;
+                // The mode chosen on the friend board was only recorded, so the world board loads it.
+                case GameEvent.CLICK_WORLD_LB:
+                    ClickWorldLB();
+                    if (m_Mode == Mode.Classic) ClickModeClassic();
+                    else if (m_Mode == Mode.OneHundred) ClickMode100ball();
+                    else ClickModeLevel();
+                    break;
                 case GameEvent.CLICK_FRIEND_LB: ClickFriendLB(); break;
                 case GameEvent.CLICK_CLASSIC_LB: ClickModeClassic(); break;
                 case GameEvent.CLICK_100BALL_LB: ClickMode100ball(); break;
