@@ -159,7 +159,9 @@ public class ScreenTests : SceneTest
         Raise(E.TEST_START_NEW);
         Raise(E.TEST_SHOT_BALL);
         Assert.Equal("SKILL_UNDO_SHOT", Do(E.CLICK_SKILL_UNDO));
-        Assert.True(Active("BeforeShot") && Active("UndoPrice") && !Active("UndoCount"));
+        Assert.True(Active("BeforeShot"));
+        Raise(E.TEST_SHOT_BALL);
+        Assert.True(Active("UndoPrice") && !Active("UndoCount"));
         Assert.Equal("CLICK_SKILL_UNDO,UPDATE_RUBY 200,SKILL_UNDO_SHOT", Do(() => Click("SkillUndo")));
         Assert.Equal("SKILL_ADD_BALLS", Do(E.CLICK_SKILL_ADDBALL));
         Assert.Equal("UPDATE_RUBY 100,SKILL_ADD_BALLS", Do(E.CLICK_SKILL_ADDBALL));
@@ -198,8 +200,8 @@ public class ScreenTests : SceneTest
             Assert.Equal(icons[i], SpriteOf("EffectRewardIcon"));
             Assert.Equal("x " + (i + 2), TextOf("EffectRewardAmount"));
         }
-        Raise(E.HIDE_REWARD_EFFECT);
-        Assert.False(Active("EffectReward"));
+        Click("CloseRewardBtn");
+        Assert.True(!Active("EffectReward") && Raised("HIDE_REWARD_EFFECT"));
     }
 
     [Fact]

@@ -14,7 +14,7 @@ namespace Tests
             var written = new StringWriter();
             try
             {
-                Console.SetIn(new StringReader("show\nraise CLICK_TAB_LB\nshow ScreenLB\nclick TabClassic\nquit\n"));
+                Console.SetIn(new StringReader("show\nraise CLICK_TAB_LB\nshow ScreenLB\nclick TabClassic\nraise TEST_START_NEW\nballhit Obstacle1\nquit\n"));
                 Console.SetOut(written);
                 Start.Program.Main(new string[0]);
             }
@@ -25,6 +25,8 @@ namespace Tests
             }
 
             string text = written.ToString();
+            Assert.StartsWith("scene loaded: 1", text);
+            Assert.Contains("sound: ball_hit", text);
             Assert.Contains("BigTabIcon sprite=tab_icon_level", text);
             Assert.Contains("event: CLICK_TAB_LB", text);
             Assert.Contains("GuestLoginBtn sprite=guestloginbtn [button]", text);

@@ -27,6 +27,8 @@ namespace Start
   level <n>              choose level n in the level list
   best <board> <score>   the gameplay stores a new best score for a board
   tutorial on|off        the gameplay starts or ends the tutorial
+  classic <turns>        the gameplay ends a classic game after turns turns
+  balls100 <score>       the gameplay ends a 100-ball game with score
   state                  rubies, skills, reward progress, reminders
   quit";
 
@@ -34,12 +36,22 @@ namespace Start
         private static int s_SeenAlerts;
         private static int s_SeenPrompts;
         private static int s_SeenUrls;
+        private static int s_SeenSounds;
 
         public static void Main(string[] args)
         {
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             EngineHost.Reset();
+            // The loader scene comes first and asks for the main scene, which the engine then loads.
+            var loader = new GameObject("ChooseSceneLoad").AddComponent<ChooseSceneLoad>();
+            loader.sceneNormal = 1;
+            while (EngineHost.LoadedScenes.Count == 0)
+            {
+                EngineHost.Frame();
+            }
+            Console.WriteLine("scene loaded: " + EngineHost.LoadedScenes[0]);
+            UnityEngine.Object.Destroy(loader.gameObject);
             s_Scene = SceneBuilder.Build();
             s_Scene.Log.Print = true;
             EngineHost.Frames(2);
@@ -134,6 +146,12 @@ namespace Start
                     break;
                 case "best":
                     ServicesManager.DataNormal().SetString(words[1], words[2]);
+                    break;
+                case "classic":
+                    s_Scene.Progress.LastTurnClassic = int.Parse(words[1]);
+                    break;
+                case "balls100":
+                    s_Scene.Progress.ScoreBalls100 = int.Parse(words[1]);
                     break;
                 case "tutorial":
                     Systems.Tutorial.SetRunTutorial(words[1] == "on");
@@ -270,7 +288,7 @@ namespace Start
         }
 
         /// <summary>
-        /// Prints what the device stand-ins were asked to show since the last command.
+        /// Prints what the device stand-ins were asked to show or play since the last command.
         /// </summary>
         private static void Report()
         {
@@ -285,6 +303,11 @@ namespace Start
             for (; s_SeenUrls < EngineHost.OpenedUrls.Count; s_SeenUrls++)
             {
                 Console.WriteLine("opened url: " + EngineHost.OpenedUrls[s_SeenUrls]);
+            }
+            var played = UnityEngine.Object.FindObjectOfType<AudioSource>().PlayedOneShots;
+            for (; s_SeenSounds < played.Count; s_SeenSounds++)
+            {
+                Console.WriteLine("sound: " + played[s_SeenSounds].name);
             }
         }
     }

@@ -8,8 +8,9 @@ public static class NativeToolkit
 
     public static readonly List<(string Title, string Message)> RatePrompts = new List<(string Title, string Message)>();
 
-    // The button the user picks in the rate prompt; null means the prompt was dismissed with no answer.
-    public static string RateAnswer;
+    // The button the user picks in the rate prompt (the RATE_ANSWER setting); null means the prompt was
+    // dismissed with no answer.
+    public static string RateAnswer = Environment.GetEnvironmentVariable("RATE_ANSWER");
 
     // The alert has one button, so its callback always hears true.
     public static void ShowAlert(string title, string message, Action<bool> callback = null, string btnText = "OK")
@@ -35,6 +36,6 @@ public static class NativeToolkit
     {
         Alerts.Clear();
         RatePrompts.Clear();
-        RateAnswer = null;
+        RateAnswer = Environment.GetEnvironmentVariable("RATE_ANSWER");
     }
 }
