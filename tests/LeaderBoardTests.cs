@@ -67,12 +67,16 @@ public class LeaderBoardTests : SceneTest
     [Fact]
     public void FacebookWithoutServerNameAsksForOneThenShowsTable()
     {
-        string id = "f" + U(), name = "n" + U();
+        string id = "f" + U(), name = "n" + U(), taken = "t" + U();
+        Post("submit_name", "fbId", "o" + U(), "name", taken);
         FB.TestUserId = id;
         Raise(CLICK_TAB_LB);
         EngineHost.Click(Btn("FacebookLoginBtn"));
         Assert.False(Btn("FacebookLoginBtn").interactable); // locked while check_facebook is pending
         EngineHost.Settle();
+        Assert.Equal("EnterName", Shown("EnterName", "LBTable"));
+        Confirm(taken); // a rejected name does not sign in
+        Raise(CLICK_TAB_SHOP); Raise(CLICK_TAB_LB);
         Assert.Equal("EnterName", Shown("EnterName", "LBTable"));
         Confirm(name);
         Assert.Equal("LBTable", Shown("EnterName", "LBTable"));

@@ -95,8 +95,7 @@ namespace Root
                 Invoke(callback, false);
                 return;
             }
-            m_LoginUserName = name;
-            RunCoroutine(IESubmitUserName(callback));
+            RunCoroutine(IESubmitUserName(name, callback));
         }
 
         public void SubmitCountry(string countryCode)
@@ -187,11 +186,11 @@ namespace Root
             }
         }
 
-        private IEnumerator IESubmitUserName(Action<bool> callback)
+        private IEnumerator IESubmitUserName(string name, Action<bool> callback)
         {
             WWWForm form = new WWWForm();
             form.AddField("fbId", m_LoginUserFbId);
-            form.AddField("name", m_LoginUserName);
+            form.AddField("name", name);
             form.AddField("appId", m_AppId);
 
             WWW www = new WWW(SubmitNameUrl, form);
@@ -202,6 +201,7 @@ namespace Root
                 Debug.Log("submit_name response: " + www.text);
                 if (www.text == "true")
                 {
+                    m_LoginUserName = name;
                     m_Data.SetString(LoggedInSaveKey, m_LoginUserName);
                     Invoke(callback, true);
                 }

@@ -146,12 +146,14 @@ namespace Root
                 }
                 else
                 {
+                    m_IsLoggedIn = !string.IsNullOrEmpty(m_LoginUserId);
                     Invoke(callback, false);
                 }
             }
             else
             {
                 Debug.LogError(www.error);
+                m_IsLoggedIn = !string.IsNullOrEmpty(m_LoginUserId);
                 Invoke(callback, false);
             }
         }
