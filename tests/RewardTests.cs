@@ -26,7 +26,7 @@ public class RewardTests : SceneTest
         Assert.InRange(Fill("ClearReward"), 0.4f, 0.41f);
         EngineHost.Frames(10);
         Assert.InRange(Fill("ClearReward"), 0.41f, 0.69f);
-        EngineHost.Frames(90);
+        EngineHost.Frames(120);
         Assert.Equal((0.7f, 300), (Fill("ClearReward"), S.User.Ruby));
     }
 

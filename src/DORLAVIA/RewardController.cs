@@ -84,8 +84,6 @@ namespace DORLAVIA
 
 		public void BehaviourFixedUpdate(float deltaTime)
 		{
-			// Both update paths advance the same animation, so it steps on each Update and each
-			// FixedUpdate.
 			m_RewardIncrease.ProgressFixedUpdate();
 		}
 
@@ -99,7 +97,6 @@ namespace DORLAVIA
 
 		public void BehaviourUpdate()
 		{
-			m_RewardIncrease.ProgressFixedUpdate();
 		}
 
 		private void ClaimRewardFull()
