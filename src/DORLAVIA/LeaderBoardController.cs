@@ -306,7 +306,10 @@ namespace DORLAVIA
                         {
                             ServicesManager.Location().RequestInfo(isDone =>
                             {
-                                ServicesManager.Login().SubmitCountry(ServicesManager.Location().GetCountryCode());
+                                if (isDone)
+                                {
+                                    ServicesManager.Login().SubmitCountry(ServicesManager.Location().GetCountryCode());
+                                }
                             });
                         }
                     }
