@@ -48,10 +48,10 @@ namespace DORLAVIA
             m_Config = config;
             m_AfterCountCallback = afterCountCallback;
             m_Bomb.localScale = Vector3.one;
-            Vector3 des1 = Vector3.one * 1.1f;
+            Vector3 pulseScale = Vector3.one * 1.1f;
             // int.MaxValue loops make the pulse effectively endless; the tweens are not kept, so
             // they are never killed here.
-            m_Bomb.DOScale(des1, 0.3f).SetLoops(int.MaxValue, LoopType.Yoyo).SetEase(Ease.InQuad);
+            m_Bomb.DOScale(pulseScale, 0.3f).SetLoops(int.MaxValue, LoopType.Yoyo).SetEase(Ease.InQuad);
             // The bob target is taken from the current world y, so calling Init again raises it by
             // 0.1 more.
             float desY = m_Bomb.position.y + 0.1f;

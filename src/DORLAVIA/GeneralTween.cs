@@ -72,9 +72,9 @@ namespace DORLAVIA
         public static Tween TweeningReward(RectTransform reward, float startYPos)
         {
             // Start pos
-            Vector2 temp = reward.anchoredPosition;
-            temp.y = startYPos;
-            reward.anchoredPosition = temp;
+            Vector2 startPos = reward.anchoredPosition;
+            startPos.y = startYPos;
+            reward.anchoredPosition = startPos;
 
             // The reward bobs 10 units up from startYPos and back, with no end.
             float targetYPos = startYPos + 10f;

@@ -51,15 +51,15 @@ namespace DORLAVIA
                 m_DictUsedCallback = new Dictionary<int, IncreaseProgressCallback>();
             }
 
-            IncreaseProgressCallback temp = new IncreaseProgressCallback();
-            temp.Callback = callback;
+            IncreaseProgressCallback callbackEntry = new IncreaseProgressCallback();
+            callbackEntry.Callback = callback;
             // The active dictionary holds callbacks that have not fired yet. The used dictionary
             // holds the ones that have fired, so they can be re-armed later.
-            m_DictCallback[conditionValue] = temp;
+            m_DictCallback[conditionValue] = callbackEntry;
 
-            IncreaseProgressCallback temp2 = new IncreaseProgressCallback();
-            temp2.Callback = null;
-            m_DictUsedCallback[conditionValue] = temp2;
+            IncreaseProgressCallback usedEntry = new IncreaseProgressCallback();
+            usedEntry.Callback = null;
+            m_DictUsedCallback[conditionValue] = usedEntry;
 
             m_DictKeyList.Add(conditionValue);
         }

@@ -322,15 +322,15 @@ public class LevelScreenController : MonoBehaviour
         // The star images are the children of the top panel's seventh child, and each star's first
         // child must hold a ParticleSystem. SetStarScore writes three scores, so there must be at
         // least three stars.
-        Transform buttomBar = m_TopPanel.transform.GetChild(6);
-        m_StarLength = buttomBar.childCount;
+        Transform bottomBar = m_TopPanel.transform.GetChild(6);
+        m_StarLength = bottomBar.childCount;
         m_StarImgs = new Image[m_StarLength];
         m_StarParticles = new ParticleSystem[m_StarLength];
         m_IsCollectStars = new bool[m_StarLength];
         m_StarScores = new int[m_StarLength];
         for (int i = 0; i < m_StarLength; i++)
         {
-            m_StarImgs[i] = buttomBar.GetChild(i).GetComponent<Image>();
+            m_StarImgs[i] = bottomBar.GetChild(i).GetComponent<Image>();
             m_StarImgs[i].sprite = m_StarLock;
             m_StarParticles[i] = m_StarImgs[i].transform.GetChild(0).GetComponent<ParticleSystem>();
         }
@@ -418,9 +418,9 @@ public class LevelScreenController : MonoBehaviour
 
         // The middle star sits at the Star2 / Star3 fraction of the bar measured from its centre;
         // for 1700 / 5000 on a 400-wide bar, x = 400 * (-0.5 + 0.34) = -64.
-        float tmp = 1.0f * score2 / score3;
+        float star2Ratio = 1.0f * score2 / score3;
 
-        m_StarImgs[1].rectTransform.anchoredPosition = new Vector3(m_ProgressBarSize * (-0.5f + tmp), 0, 0);
+        m_StarImgs[1].rectTransform.anchoredPosition = new Vector3(m_ProgressBarSize * (-0.5f + star2Ratio), 0, 0);
     }
 
     private void ResetStarStat()

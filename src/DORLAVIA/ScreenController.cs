@@ -227,9 +227,9 @@ namespace DORLAVIA {
 			HidePausePopup();
 			HideSettingPopup();
 
-			RectTransform m_tabRect = m_Tab.GetComponent<RectTransform>();
-			float tabWidth = m_tabRect.rect.width;
-			float tabHeight = m_tabRect.rect.height;
+			RectTransform tabRect = m_Tab.GetComponent<RectTransform>();
+			float tabWidth = tabRect.rect.width;
+			float tabHeight = tabRect.rect.height;
 
 			// Relies on the tab hierarchy order: child 3 holds small tabs, child 2 the divider
 			// lines; reordering the prefab breaks these lookups.
@@ -384,24 +384,24 @@ namespace DORLAVIA {
 			Debug.Log("MainCamWidth: " + CameraHelper.MainCamWidth);
 			Debug.Log("MainCamHeight: " + CameraHelper.MainCamHeight);
 
-			Vector2 p_size = Vector2.zero;
-			p_size.x = CameraHelper.MainCamWidth * playAreaSize.x / parentSize.x;
-			p_size.y = CameraHelper.MainCamHeight * playAreaSize.y / parentSize.y;
+			Vector2 colliderSize = Vector2.zero;
+			colliderSize.x = CameraHelper.MainCamWidth * playAreaSize.x / parentSize.x;
+			colliderSize.y = CameraHelper.MainCamHeight * playAreaSize.y / parentSize.y;
 
 			Debug.Log("scale: " + m_RectPlayArea.transform.localScale, m_RectPlayArea);
 			
-			p_size.x *= m_RectPlayArea.transform.localScale.x;
-			p_size.y *= m_RectPlayArea.transform.localScale.y;
+			colliderSize.x *= m_RectPlayArea.transform.localScale.x;
+			colliderSize.y *= m_RectPlayArea.transform.localScale.y;
 
-			Debug.Log("width: " + p_size.x);
-			Debug.Log("height: " + p_size.y);
+			Debug.Log("width: " + colliderSize.x);
+			Debug.Log("height: " + colliderSize.y);
 
 			Vector3 playAreaPos = m_PlayArea.transform.position;
 			playAreaPos.x = m_RectPlayArea.transform.position.x;
 			playAreaPos.y = m_RectPlayArea.transform.position.y;
 
 			m_PlayArea.transform.position = playAreaPos;
-			m_PlayArea.size = p_size;
+			m_PlayArea.size = colliderSize;
 		}
 
 		private void FixCanvasScaler(GameObject canvasObj)
