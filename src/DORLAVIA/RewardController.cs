@@ -66,15 +66,15 @@ namespace DORLAVIA
 
 				case GameEvent.UPDATE_REWARD_PROGRESS:
 
-					// UPDATE_REWARD_PROGRESS expects three bools in this order: cleared, has ad,
+					// UPDATE_REWARD_PROGRESS expects three bools in this order: cleared, show gift box,
 					// reshow.
 					bool isClear = (bool)param[0];
-					bool isHaveAd = (bool)param[1];
+					bool isShowGiftBox = (bool)param[1];
 					bool isReshow = (bool)param[2];
 
 					// Order matters: the UI must pick its bar and call Init before the callback is
 					// set and the progress animates on it.
-					SetUIByMode(isClear, isHaveAd);
+					SetUIByMode(isClear, isShowGiftBox);
 					SetCallback();
 					UpdateRewardProgress(GetValueByMode(isClear, isReshow));
 
@@ -156,7 +156,7 @@ namespace DORLAVIA
 			}   
 		}
 
-		private void SetUIByMode(bool isClear, bool isHaveAd)
+		private void SetUIByMode(bool isClear, bool isShowGiftBox)
 		{
 			switch (m_GameMode)
 			{

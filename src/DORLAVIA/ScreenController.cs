@@ -172,7 +172,7 @@ namespace DORLAVIA {
 
                 case GameEvent.CLICK_RETRY: HidePausePopup(); break;
 
-                case GameEvent.SHOW_WARNING: ShowWaning(); break;
+                case GameEvent.SHOW_WARNING: ShowWarning(); break;
                 case GameEvent.SHOW_CONTINUE: ShowContinue(); HideWarning(); break;
                 case GameEvent.CLOSE_CONTINUE: CloseContinue(); break;
                 case GameEvent.CLICK_CONTINUE: CheckRubyWhenContinueClick(); break;
@@ -521,7 +521,7 @@ namespace DORLAVIA {
             m_EventController.RaiseEvent(gameEvent, this, false);
 		}
 
-        void ShowWaning() {
+        void ShowWarning() {
         }
 
         void HideWarning() {
