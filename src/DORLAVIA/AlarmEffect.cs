@@ -51,7 +51,7 @@ namespace DORLAVIA
             m_Render.color = m_AlertColor;
             // The tween id is this object's instance id, which Stop uses to kill the infinite yoyo
             // loop.
-            var tweener = m_Render.DOColor(m_AlertColorFade, m_AlertTime).SetId(gameObject.GetInstanceID())
+            m_Render.DOColor(m_AlertColorFade, m_AlertTime).SetId(gameObject.GetInstanceID())
                 .SetEase(m_AlertEase).SetLoops(-1, LoopType.Yoyo);
             StartCoroutine(IEStartPlay());   
         }

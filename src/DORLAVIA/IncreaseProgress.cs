@@ -91,7 +91,7 @@ namespace DORLAVIA
                 m_CurrentNumber = Mathf.Min(m_CurrentNumber, m_TargetNumber);
 
                 // Example: with current 3.5 and max 10, the fill amount is 0.35.
-                m_ProgressBar.fillAmount = 1f * m_CurrentNumber / m_MaxNumber;
+                m_ProgressBar.fillAmount = m_CurrentNumber / m_MaxNumber;
 
                 // Check callback
                 if (m_DictKeyList != null)

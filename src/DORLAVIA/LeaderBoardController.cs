@@ -369,7 +369,7 @@ namespace DORLAVIA
 
             if (!Systems.LeaderBoard.IsHaveData())
             {
-                ServicesManager.LeaderBoard().ShowLeaderBoard(m_ConfigData.classicTurn, (ILeaderBoardView)this);
+                ServicesManager.LeaderBoard().ShowLeaderBoard(m_ConfigData.classicTurn, this);
             }
 
             // A fresh board is fetched only when the submit succeeds. On failure, the cached rows
@@ -378,7 +378,7 @@ namespace DORLAVIA
             {
                 if (isSuccess)
                 {
-                    ServicesManager.LeaderBoard().ShowLeaderBoard(m_ConfigData.classicTurn, (ILeaderBoardView)this);
+                    ServicesManager.LeaderBoard().ShowLeaderBoard(m_ConfigData.classicTurn, this);
                 }
             });
         }
@@ -398,14 +398,14 @@ namespace DORLAVIA
 
             if (!Systems.LeaderBoard.IsHaveData())
             {
-                ServicesManager.LeaderBoard().ShowLeaderBoard(m_ConfigData.balls100Score, (ILeaderBoardView)this);
+                ServicesManager.LeaderBoard().ShowLeaderBoard(m_ConfigData.balls100Score, this);
             }
 
             ServicesManager.Score().SubmitBestHighScore(m_ConfigData.balls100Score, isSuccess =>
             {
                 if (isSuccess)
                 {
-                    ServicesManager.LeaderBoard().ShowLeaderBoard(m_ConfigData.balls100Score, (ILeaderBoardView)this);
+                    ServicesManager.LeaderBoard().ShowLeaderBoard(m_ConfigData.balls100Score, this);
                 }
             });
         }
@@ -428,14 +428,14 @@ namespace DORLAVIA
             // shows up in the list.
             if (!Systems.LeaderBoard.IsHaveData())
             {
-                ServicesManager.LeaderBoard().ShowLeaderBoard(m_ConfigData.levelBest, m_ConfigData.levelStar, (ILeaderBoardView2)this);
+                ServicesManager.LeaderBoard().ShowLeaderBoard(m_ConfigData.levelBest, m_ConfigData.levelStar, this);
             }
 
             ServicesManager.Score().SubmitBestHighScore2(m_ConfigData.levelBest, m_ConfigData.levelStar, isSuccess =>
             {
                 if (isSuccess)
                 {
-                    ServicesManager.LeaderBoard().ShowLeaderBoard(m_ConfigData.levelBest, m_ConfigData.levelStar, (ILeaderBoardView2)this);
+                    ServicesManager.LeaderBoard().ShowLeaderBoard(m_ConfigData.levelBest, m_ConfigData.levelStar, this);
                 }
             });
         }

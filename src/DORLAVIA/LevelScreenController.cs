@@ -1,4 +1,3 @@
-using DORLAVIA;
 using DORLAVIA.Battle;
 using UnityEngine;
 using UnityEngine.UI;
@@ -21,7 +20,7 @@ public class LevelScreenController : MonoBehaviour
     [SerializeField] private Text m_LineDownTxt;
     [SerializeField] private Text m_IngameIndex;
 
-    [SerializeField] private UnityEngine.UI.LoopVerticalScrollRect m_LevelsScrollRect;
+    [SerializeField] private LoopVerticalScrollRect m_LevelsScrollRect;
     [SerializeField] private GameProgressData m_GameProgress;
     [SerializeField] private UserData m_UserData;
     [SerializeField] private ListLevelsData m_ListLevelDatas;

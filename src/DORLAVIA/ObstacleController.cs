@@ -78,17 +78,17 @@ public class ObstacleController : MonoBehaviour
 			// Pause is the only event that stops rotation; slow and resume both start it again.
 			case GameEvent.TEST_PAUSE:
 				{
-					this.m_IsActive = false;
+					m_IsActive = false;
 				}
 				break;
 			case GameEvent.TEST_RESUME:
 				{
-					this.m_IsActive = true;
+					m_IsActive = true;
 				}
 				break;
 			case GameEvent.TEST_SLOW:
 				{
-					this.m_IsActive = true;
+					m_IsActive = true;
 				}
 				break;
 		}

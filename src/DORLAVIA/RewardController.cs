@@ -1,4 +1,3 @@
-using DORLAVIA;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -229,7 +229,6 @@ namespace DORLAVIA {
 
 			RectTransform tabRect = m_Tab.GetComponent<RectTransform>();
 			float tabWidth = tabRect.rect.width;
-			float tabHeight = tabRect.rect.height;
 
 			// Relies on the tab hierarchy order: child 3 holds small tabs, child 2 the divider
 			// lines; reordering the prefab breaks these lookups.
@@ -247,7 +246,6 @@ namespace DORLAVIA {
 
 			m_BigTabPos = new Vector2[m_TabNum];
             float bigTabYPos = m_BigTabRect.anchoredPosition.y;
-			float tabBoardWidth = tabWidth / m_TabNum;
 			for (int i=0; i<m_TabNum; i++) {
                 // Big tab slot i starts at the left edge and steps by one small-tab width.
                 // Example: tabWidth 1000, big 300, small 175 gives x = -350, -175, 0, 175, 350.
@@ -272,7 +270,6 @@ namespace DORLAVIA {
 
 			for (int first=0; first<m_LineRect.Length + 1; first++) {
 				int activeLine = first;
-				int offsetLine = m_LineRect.Length - first;
 				
 				for(int card=0; card<m_LineRect.Length; card++) {
 					// Lines right of the big tab are pushed by the big tab's width; lines left of
@@ -406,7 +403,6 @@ namespace DORLAVIA {
 
 		private void FixCanvasScaler(GameObject canvasObj)
 		{
-			var rectCanvas = canvasObj.GetComponent<RectTransform>();
 			var canvasScaler = canvasObj.GetComponent<CanvasScaler>();
 			canvasScaler.matchWidthOrHeight = 0.83f;
 		}

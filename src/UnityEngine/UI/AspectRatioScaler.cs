@@ -19,7 +19,7 @@ namespace UnityEngine.UI
             FitInParent
         }
 
-        [SerializeField] private AspectRatioScaler.AspectMode m_AspectMode;
+        [SerializeField] private AspectMode m_AspectMode;
         [SerializeField] private Vector2 m_ParentOriginSize;
         [System.NonSerialized] private RectTransform m_Rect;
         private bool m_DelayedSetDirty = false;
@@ -47,8 +47,8 @@ namespace UnityEngine.UI
 
         public void Copy(AspectRatioScaler other)
         {
-            this.m_AspectMode = other.m_AspectMode;
-            this.m_ParentOriginSize = other.m_ParentOriginSize;
+            m_AspectMode = other.m_AspectMode;
+            m_ParentOriginSize = other.m_ParentOriginSize;
         }
 
         protected override void OnEnable()
@@ -93,7 +93,7 @@ namespace UnityEngine.UI
             // Clearing the tracker first releases any earlier drive before it is added again for
             // the current mode.
             m_Tracker.Clear();
-            switch (this.m_AspectMode)
+            switch (m_AspectMode)
             {
                 case AspectMode.None:
                     break;
